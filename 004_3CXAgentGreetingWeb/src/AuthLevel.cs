@@ -1,0 +1,59 @@
+using _3CXAgentGreeting.Shared;
+using _3CXAgentGreetingWeb;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Web;
+using LanvoLix.Common;
+
+/// <summary>
+/// Summary description for AuthLevel
+/// </summary>
+public class AuthLevel
+{
+    public static int Manager = 2, User = 1, NotLoggedIn = 0;
+    public static bool isAManager;
+    public static int Level()
+    {
+        int level = 0;
+
+        try
+        {
+            if (HttpContext.Current.Session["LoginName"] == null || string.IsNullOrEmpty(HttpContext.Current.Session["LoginName"].ToString()))
+                level = AuthLevel.NotLoggedIn;
+            else
+            {
+                string LoginExt = HttpContext.Current.Session["LoginExt"].ToString().Trim();
+                bool manager = false;
+                if (MySettings.UseCoreRelay)
+                {
+                    manager = Task.Run(()=> { return Global.rsClient.GetMyGroups(LoginExt, true, 1); }).Result.Any();
+                    isAManager = manager;
+                }
+                level = manager ? 2 : 1;
+            }
+        }
+        catch (Exception ex)
+        {
+        }
+
+        return level;
+    }
+
+    public static bool isLicenseExpired()
+    {
+        bool valid = true;
+
+        var licKey = MySettings.AuthKey;
+        if (!string.IsNullOrWhiteSpace(licKey))
+        {
+            var LicManager = new FenriTia.Licensing.FenriTiaLicenseManager();
+            var lic = LicManager.DecryptLicense(licKey);
+            DateTime? dtLicExp = lic.LicExp.ParseCultureNeutralDateTimeFormat();
+            if (DateTime.Now < dtLicExp)
+                valid = false;
+        }
+
+        return valid;
+    }
+}
