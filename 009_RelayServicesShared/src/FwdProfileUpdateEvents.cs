@@ -6,8 +6,8 @@ using System.Threading.Tasks;
 namespace RelayServices.Shared
 {
     /// <summary>
-    /// Raises UpdateEvent for each forwarding-profile update notification received on the hub that
-    /// the constructor opens.
+    /// Raises UpdateEvent for each forwarding-profile update notification received on
+    /// "FwdProfileUpdateHub".
     /// </summary>
     public class FwdProfileUpdateEvents : HubBase
     {
@@ -19,7 +19,7 @@ namespace RelayServices.Shared
 
         public FwdProfileUpdateEvents() : base()
         {
-            connection = InitHub("dnUpdateHub");
+            connection = InitHub("FwdProfileUpdateHub");
         }
 
         public event EventHandler<FwdProfileEventArgs> UpdateEvent;

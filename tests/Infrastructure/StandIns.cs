@@ -1,7 +1,13 @@
 using System;
 using System.Data.SqlClient;
 using System.Diagnostics;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Backend.Tests
 {
@@ -14,6 +20,57 @@ namespace Backend.Tests
         public const string RecordingBeep = "Data Source=127.0.0.1,14330;Initial Catalog=3CX Recording Beep;User ID=sa;Password=stand-in";
 
         public static void StartSql() => Run("stubs/SqlServer/start.sh");
+
+        public static void StartRelay() => Run("stubs/Relay/start.sh");
+
+        /// <summary>The relay stand-in's folder for a phone-system path.</summary>
+        public static string RelayFile(string hostPath) => Path.Combine(Root, "run", "relay", "files", hostPath.TrimStart('/'));
+
+        public const string PromptsPath = "/var/lib/3cxpbx/Instance1/Data/Ivr/Prompts/";
+
+        /// <summary>A 16-bit mono PCM WAV of the given length.</summary>
+        public static void WriteWav(string file, int milliseconds)
+        {
+            const int rate = 8000;
+            int dataBytes = rate * 2 * milliseconds / 1000;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            using (var w = new BinaryWriter(File.Create(file)))
+            {
+                w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + dataBytes); w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+                w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(rate * 2); w.Write((short)2); w.Write((short)16);
+                w.Write(Encoding.ASCII.GetBytes("data")); w.Write(dataBytes); w.Write(new byte[dataBytes]);
+            }
+        }
+
+        /// <summary>Calls one of the relay stand-in's local endpoints; returns the answer's text.</summary>
+        public static string Relay(string method, string path, object body = null)
+        {
+            using (var http = new HttpClient())
+            {
+                var request = new HttpRequestMessage(new HttpMethod(method), "http://127.0.0.1:8800" + path);
+                if (body != null) request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+                var response = http.SendAsync(request).Result;
+                response.EnsureSuccessStatusCode();
+                return response.Content.ReadAsStringAsync().Result;
+            }
+        }
+
+        /// <summary>The actions the relay stand-in has recorded with this name since a time.</summary>
+        public static List<JObject> RelayActions(string name, DateTime since) =>
+            JArray.Parse(Relay("GET", "/standin/actions")).Cast<JObject>()
+                .Where(a => (string)a["name"] == name && (DateTime)a["time"] >= since).ToList();
+
+        /// <summary>Waits until the condition holds, or the time is up.</summary>
+        public static bool WaitFor(Func<bool> condition, int milliseconds)
+        {
+            var end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                if (condition()) return true;
+                System.Threading.Thread.Sleep(100);
+            }
+            return condition();
+        }
 
         public static object Scalar(string connectionString, string sql, params object[] nameValues)
         {
