@@ -457,11 +457,10 @@ namespace _3CXAgentGreeting.Service
                     return;
                 if (ac.Status == ConnectionStatus.Talking && ac.DN != null && ac.DN.ActualTypeName == "Extension")
                 {
-                    // Unlike the update handler, the "MakeCall" test here reads "extnumber"
-                    // whatever the first condition matched on. The outer catch logs any exception
-                    // this lookup throws.
+                    // Unlike the update handler, a call whose "extnumber" is "MakeCall" is left
+                    // out even when it also carries a "requested-target-id".
                     if ((ac.AttachedData.ContainsKey("requested-target-id") || ac.AttachedData.ContainsKey("extnumber"))
-                        && ac.AttachedData["extnumber"].ToString() != "MakeCall")
+                        && !(ac.AttachedData.ContainsKey("extnumber") && ac.AttachedData["extnumber"].ToString() == "MakeCall"))
                     {
                         properties = PrepareConnectionProperties(ac);
                         Applog.WriteWarning("Step Insert if block: Attached Data is: " + properties);
