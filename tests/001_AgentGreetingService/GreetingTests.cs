@@ -28,8 +28,7 @@ namespace Backend.Tests.AgentGreetingService
         {
             // The agent's greeting: extension 101 in queue 800 plays IVR 9001 (greeting101.wav, 2.5 s).
             StandIns.Scalar(StandIns.AgentGreeting, "DELETE FROM AgentSettings WHERE Extension = '101'");
-            foreach (var leg in JArray.Parse(StandIns.Relay("GET", "/standin/connections")).Where(c => (string)c["dn"]["number"] == "9001"))
-                StandIns.Relay("DELETE", $"/standin/connections/{leg["callID"]}/9001");
+            StandIns.EndCalls("101", "9001");
         }
 
         private static void AgentRow(bool active) =>

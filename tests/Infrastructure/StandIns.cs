@@ -55,6 +55,13 @@ namespace Backend.Tests
             }
         }
 
+        /// <summary>Ends every call the relay stand-in holds on these numbers.</summary>
+        public static void EndCalls(params string[] numbers)
+        {
+            foreach (var leg in JArray.Parse(Relay("GET", "/standin/connections")).Where(c => numbers.Contains((string)c["dn"]["number"])))
+                Relay("DELETE", $"/standin/connections/{leg["callID"]}/{leg["dn"]["number"]}");
+        }
+
         /// <summary>The actions the relay stand-in has recorded with this name since a time.</summary>
         public static List<JObject> RelayActions(string name, DateTime since) =>
             JArray.Parse(Relay("GET", "/standin/actions")).Cast<JObject>()
