@@ -1,7 +1,7 @@
 // Stand-in for the relay server (it commands the phone system, which can't be had here).
 // Usage: RelayStandIn --port 8800 --files <folder> --phonesystem <phonesystem.json>
 // REST: /{ApiVersion}/<Resource>/<parameters>, as RelayServices.Shared.Client sends them.
-// Hubs: /<HubName> (MessagePack). Local-only: /standin/connections, /standin/notify/<hub>, /standin/actions.
+// Hubs: /<HubName> (MessagePack). Local-only: /standin/connections, /standin/notify/<hub>, /standin/version, /standin/actions.
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -232,6 +232,14 @@ app.MapPost("/standin/notify/{hub}", async (HttpContext http, string hub, JsonEl
     if (!Local(http)) return Results.Forbid();
     if (Hubs.Canonical(hub) == null) return Results.NotFound();
     await Hubs.Send(hubs, Hubs.Canonical(hub), Plain(payload));
+    return Results.Ok();
+});
+// Sets the phone system's version ("18.0.5.418": Get3CXVersion then answers "18.0").
+app.MapPost("/standin/version/{fullVersion}", (HttpContext http, string fullVersion) =>
+{
+    if (!Local(http)) return Results.Forbid();
+    phone.FullVersion = fullVersion;
+    phone.Version = string.Join(".", fullVersion.Split('.').Take(2));
     return Results.Ok();
 });
 app.MapGet("/standin/actions", (HttpContext http) => { lock (phone.Lock) return Local(http) ? Results.Json(phone.Actions.ToList()) : Results.Forbid(); });
