@@ -366,7 +366,8 @@ namespace BargeIn.Config
                 return;
             }
 
-            string extensionGroup = ExtnGrpList.SelectedText;
+            // The chosen group is the editor's text, as the load handler reads it.
+            string extensionGroup = ExtnGrpList.Text;
             bool PlayOncevalue = chkbxplayonce.Checked;
             bool Inbound = chkboxinbound.Checked;
             bool Outbound = chkboxoutbound.Checked;

@@ -33,6 +33,16 @@ namespace FenriTia.Common.Utils
             }
         }
 
+        /// <summary>Ends the running processes of an installer, so that it changes no file the program uses.</summary>
+        public static void KillInstaller(string processName)
+        {
+            foreach (var process in System.Diagnostics.Process.GetProcessesByName(processName.Trim()))
+            {
+                try { process.Kill(); }
+                catch (Exception) { }
+            }
+        }
+
         /// <summary>The number in the text, or 0 when there is none.</summary>
         public static int ParseInt32(string value)
         {

@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BargeIn.Config;
+using DevExpress.XtraEditors;
+using DevExpress.XtraTab;
+using FenriTia.Licensing;
+using LanvoLix.AdvancedUtils;
+using Xunit;
+
+namespace Backend.Tests.BargeInConfigTests
+{
+    public class SettingsFormTests : IDisposable, IClassFixture<UiThread>
+    {
+        private readonly UiThread ui;
+        private SettingsForm form;
+
+        public SettingsFormTests(UiThread ui)
+        {
+            this.ui = ui;
+            StandIns.StartSql();
+            StandIns.StartRelay();
+            StandIns.Scalar(StandIns.RecordingBeep, "DELETE FROM BargeIn");
+            StandIns.Scalar(StandIns.RecordingBeep, "INSERT INTO BargeIn ([Group Name]) VALUES ('Gone Group')");
+            StandIns.Scalar(StandIns.RecordingBeep, "INSERT INTO BargeIn ([Group Name], [Frequency]) VALUES ('Sales Team', '9')");
+        }
+
+        public void Dispose()
+        {
+            ui.Run(() => form?.Close());
+        }
+
+        /// <summary>Opens the window as Main does and waits until its load handler has filled the group list.</summary>
+        private void Open()
+        {
+            ui.Run(() => { form = new SettingsForm(new ApplicationMultiTenantHelper()); form.Show(); });
+            Assert.True(StandIns.WaitFor(() => ui.Run(() => Control<ComboBoxEdit>("ExtnGrpList").Properties.Items.Count) == 3, 15000));
+        }
+
+        private T Control<T>(string name) => (T)typeof(SettingsForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+        private void Choose(string group) => ui.Run(() =>
+        {
+            var list = Control<ComboBoxEdit>("ExtnGrpList");
+            list.SelectedIndex = list.Properties.Items.IndexOf(group);
+        });
+
+        private void Save()
+        {
+            int seen = ui.Messages.Count;
+            ui.Post(() => typeof(SettingsForm).GetMethod("btnSave_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty }));
+            Assert.True(StandIns.WaitFor(() => ui.Messages.Count > seen, 10000));
+            System.Threading.Thread.Sleep(1500);
+        }
+
+        private static List<string> Groups() =>
+            Enumerable.Range(0, 10).Select(i => StandIns.Scalar(StandIns.RecordingBeep, $"SELECT [Group Name] FROM BargeIn ORDER BY [Group Name] LIMIT 1 OFFSET {i}")).Where(g => g != null).Cast<string>().ToList();
+
+        [Fact]
+        public void Load_KeepsTheBargeInTableInStepWithTheRelaysGroups()
+        {
+            Open();
+
+            Assert.Equal(new[] { "DEFAULT", "Front Desk", "Sales Team" }, Groups());
+            Assert.Equal("9", StandIns.Scalar(StandIns.RecordingBeep, "SELECT Frequency FROM BargeIn WHERE [Group Name] = 'Sales Team'"));
+        }
+
+        [Fact]
+        public void Save_StoresTheChosenGroupsSettings_WhichComeBackWhenItIsChosenAgain()
+        {
+            Open();
+            Choose("Sales Team");
+            ui.Run(() =>
+            {
+                Control<DevExpress.DataAccess.UI.Wizard.RadioButton>("chkboxinbound").Checked = true;
+                Control<DevExpress.DataAccess.UI.Wizard.RadioButton>("chkbxplayonce").Checked = true;
+                Control<SpinEdit>("txtbxFrequency").Text = "7";
+                Control<SpinEdit>("txtbxdelay").Text = "3";
+                Control<TextEdit>("txtBargeExtension").Text = "200";
+                // The user clicked into the group's name: the caret is there, nothing is highlighted.
+                var list = Control<ComboBoxEdit>("ExtnGrpList");
+                list.Select(list.Text.Length, 0);
+            });
+
+            Save();
+            Assert.Contains("Settings Saved Successfully", ui.Messages);
+            Assert.Contains("Do you want to restart the service", ui.Messages);
+
+            Choose("DEFAULT");
+            Assert.False(ui.Run(() => Control<DevExpress.DataAccess.UI.Wizard.RadioButton>("chkboxinbound").Checked));
+            Choose("Sales Team");
+            ui.Run(() =>
+            {
+                Assert.True(Control<DevExpress.DataAccess.UI.Wizard.RadioButton>("chkboxinbound").Checked);
+                Assert.False(Control<DevExpress.DataAccess.UI.Wizard.RadioButton>("chkboxoutbound").Checked);
+                Assert.True(Control<DevExpress.DataAccess.UI.Wizard.RadioButton>("chkbxplayonce").Checked);
+                Assert.Equal("7", Control<SpinEdit>("txtbxFrequency").Text);
+                Assert.Equal("3", Control<SpinEdit>("txtbxdelay").Text);
+                Assert.Equal("200", Control<TextEdit>("txtBargeExtension").Text);
+            });
+        }
+
+        [Fact]
+        public void Save_RefusesANegativeFrequency()
+        {
+            Open();
+            Choose("Sales Team");
+            ui.Run(() => { Control<SpinEdit>("txtbxFrequency").Text = "-5"; Control<TextEdit>("txtBargeExtension").Text = "200"; });
+
+            Save();
+
+            Assert.Equal("Freqency and Delay should be greater than zero", ui.Messages.Last());
+            Assert.Equal("9", StandIns.Scalar(StandIns.RecordingBeep, "SELECT Frequency FROM BargeIn WHERE [Group Name] = 'Sales Team'"));
+        }
+
+        [Fact]
+        public void LicenceRegistration_IsRefused()
+        {
+            StandIns.Scalar(StandIns.RecordingBeep, "DELETE FROM Settings WHERE SettingID = 'CustName'");
+            StandIns.Scalar(StandIns.RecordingBeep, "INSERT INTO Settings (SettingID, SettingValue) VALUES ('CustName', 'Example Customer')");
+            Open();
+            var licence = Control<LicenseControlV2>("licenseControlV2");
+            bool? valid = null;
+            licence.LicenseIsValidChanged += v => valid = v;
+            // The licence tab shows the stored fields.
+            ui.Run(() => Control<XtraTabControl>("xtraTabControl1").SelectedTabPage = Control<XtraTabPage>("tabLicense"));
+            Assert.True(StandIns.WaitFor(() => ui.Run(() => licence.Controls.Find("tbCustName", true)[0].Text) == "Example Customer", 5000));
+
+            ui.Run(() => licence.Register());
+
+            Assert.Contains("Registration refused", ui.Run(() => licence.StatusText));
+            Assert.False(valid);
+            Assert.Equal("Example Customer", StandIns.Scalar(StandIns.RecordingBeep, "SELECT SettingValue FROM Settings WHERE SettingID = 'CustName'"));
+        }
+    }
+}
