@@ -91,7 +91,7 @@ namespace Backend.Tests
             }
         }
 
-        private static void Run(string script)
+        public static void Run(string script)
         {
             var process = Process.Start(new ProcessStartInfo("bash", script) { WorkingDirectory = Root, UseShellExecute = false });
             process.WaitForExit();

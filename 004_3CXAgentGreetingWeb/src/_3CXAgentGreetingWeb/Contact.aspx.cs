@@ -103,7 +103,7 @@ namespace _3CXAgentGreetingWeb
                                 // The relay call is run on a pool thread and then blocked on with
                                 // .Result, so the click handler stays synchronous; a fault inside
                                 // it surfaces as an AggregateException caught below.
-                                audioFolder = Task.Run(() => Global.rsClient.DeleteTempAudioFileInCFDFolder(filename, "autovoicemail")).Result;
+                                audioFolder = Task.Run(() => Global.rsClient.DeleteTempAudioFileInCFDFolder(filename, "agentgreeting")).Result;
                             }
                             else
                             {

@@ -25,7 +25,7 @@ namespace _3CXAgentGreetingWeb
         protected global::DevExpress.Web.ASPxPopupControl popup;
         protected global::DevExpress.Web.PopupControlContentControl PopupControlContentControl;
         protected global::DevExpress.Web.ASPxLabel lblFileName;
-        protected global::System.Web.UI.HtmlControls.HtmlAudio audioSources;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl audioSources;
         protected global::System.Web.UI.WebControls.SqlDataSource sdsCode;
         protected global::System.Web.UI.WebControls.ObjectDataSource sdExtensionList;
         protected global::System.Web.UI.WebControls.ObjectDataSource sdFileNameList;
