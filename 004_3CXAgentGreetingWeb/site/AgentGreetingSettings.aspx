@@ -1,7 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="_3CXAgentGreetingWeb._Default" %>
 <!DOCTYPE html>
 <html>
-<head><title>3CX Agent Greeting - Greeting settings</title></head>
+<head><meta charset="utf-8" /><title>3CX Agent Greeting - Greeting settings</title></head>
 <body style="font-family: sans-serif">
     <form runat="server">
         <asp:ScriptManager ID="scriptmanager" runat="server" EnablePartialRendering="false" />

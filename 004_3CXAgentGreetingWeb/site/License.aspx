@@ -3,7 +3,7 @@
 <%@ Register TagPrefix="lv" TagName="AboutDialog" Src="~/LanvoLix/AboutDialog.ascx" %>
 <!DOCTYPE html>
 <html>
-<head><title>3CX Agent Greeting - License</title></head>
+<head><meta charset="utf-8" /><title>3CX Agent Greeting - License</title></head>
 <body style="font-family: sans-serif">
     <form runat="server">
         <asp:ScriptManager runat="server" EnablePartialRendering="false" />

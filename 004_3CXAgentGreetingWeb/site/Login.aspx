@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="lv" TagName="LoginDialog" Src="~/LanvoLix/LoginDialog.ascx" %>
 <!DOCTYPE html>
 <html>
-<head><title>3CX Agent Greeting - Log in</title></head>
+<head><meta charset="utf-8" /><title>3CX Agent Greeting - Log in</title></head>
 <body style="font-family: sans-serif">
     <form runat="server">
         <%-- The page's load runs when the dialog raises page_load. --%>
