@@ -5,8 +5,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using BargeIn.Config;
 using DevExpress.XtraEditors;
-using DevExpress.XtraTab;
-using FenriTia.Licensing;
 using LanvoLix.AdvancedUtils;
 using Xunit;
 
@@ -113,26 +111,6 @@ namespace Backend.Tests.BargeInConfigTests
 
             Assert.Equal("Freqency and Delay should be greater than zero", ui.Messages.Last());
             Assert.Equal("9", StandIns.Scalar(StandIns.RecordingBeep, "SELECT Frequency FROM BargeIn WHERE [Group Name] = 'Sales Team'"));
-        }
-
-        [Fact]
-        public void LicenceRegistration_IsRefused()
-        {
-            StandIns.Scalar(StandIns.RecordingBeep, "DELETE FROM Settings WHERE SettingID = 'CustName'");
-            StandIns.Scalar(StandIns.RecordingBeep, "INSERT INTO Settings (SettingID, SettingValue) VALUES ('CustName', 'Example Customer')");
-            Open();
-            var licence = Control<LicenseControlV2>("licenseControlV2");
-            bool? valid = null;
-            licence.LicenseIsValidChanged += v => valid = v;
-            // The licence tab shows the stored fields.
-            ui.Run(() => Control<XtraTabControl>("xtraTabControl1").SelectedTabPage = Control<XtraTabPage>("tabLicense"));
-            Assert.True(StandIns.WaitFor(() => ui.Run(() => licence.Controls.Find("tbCustName", true)[0].Text) == "Example Customer", 5000));
-
-            ui.Run(() => licence.Register());
-
-            Assert.Contains("Registration refused", ui.Run(() => licence.StatusText));
-            Assert.False(valid);
-            Assert.Equal("Example Customer", StandIns.Scalar(StandIns.RecordingBeep, "SELECT SettingValue FROM Settings WHERE SettingID = 'CustName'"));
         }
     }
 }

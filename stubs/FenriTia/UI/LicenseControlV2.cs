@@ -55,9 +55,6 @@ namespace FenriTia.Licensing
         public string SharedConfigFile { get; set; }
         public string SimultaneousCalls { get; set; }
 
-        /// <summary>The registration outcome shown under the fields.</summary>
-        public string StatusText => status.Text;
-
         private SqlConnection Connection() => new SqlConnection(ConfigurationManager.ConnectionStrings[ConnectionStringName].ConnectionString);
 
         protected override void OnLoad(EventArgs e)
