@@ -63,10 +63,13 @@ namespace FenriTia.Licensing
             if (string.IsNullOrEmpty(ConnectionStringName) || DesignMode) return;
             try
             {
-                LicenseData = new FenriTiaLicense(LicenseServerProductID, LicenseServerProductVersion, Connection());
                 using (var connection = Connection())
+                {
                     for (int i = 0; i < Fields.Length; i++)
                         boxes[i].Text = connection.GetLanvoLixApplicationSetting(Fields[i].SettingID);
+                    LicenseData = LicenseData ?? new FenriTiaLicense();
+                    LicenseData.SetAuthKey(connection.GetLanvoLixApplicationSetting("AuthKey"));
+                }
                 status.Text = LicenseData.IsValidKey ? "" : "Not licensed: " + LicenseData.ErrorMessage;
             }
             catch (Exception ex)
