@@ -5,7 +5,7 @@
 <body style="font-family: sans-serif">
     <form runat="server">
         <asp:ScriptManager ID="scriptmanager" runat="server" EnablePartialRendering="false" />
-        <p><b>Greeting settings</b> | <a href="Contact.aspx">Recordings</a> | <a href="License.aspx">License</a> | <a href="Login.aspx">Log out</a></p>
+        <p><b>Greeting settings</b> | <a href="Contact.aspx">Recordings</a> | <a href="License.aspx">License</a> | <a href="Login.aspx?logout=true">Log out</a></p>
         <p><asp:Label ID="lblPublishWarning" runat="server" ForeColor="DarkOrange" /></p>
         <asp:UpdatePanel ID="updAudiogrid" runat="server">
             <ContentTemplate>

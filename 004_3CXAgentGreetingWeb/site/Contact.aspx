@@ -5,7 +5,7 @@
 <body style="font-family: sans-serif">
     <form runat="server">
         <asp:ScriptManager ID="scriptmanager" runat="server" EnablePartialRendering="false" />
-        <p><a href="AgentGreetingSettings.aspx">Greeting settings</a> | <b>Recordings</b> | <a href="License.aspx">License</a> | <a href="Login.aspx">Log out</a></p>
+        <p><a href="AgentGreetingSettings.aspx">Greeting settings</a> | <b>Recordings</b> | <a href="License.aspx">License</a> | <a href="Login.aspx?logout=true">Log out</a></p>
         <asp:UpdatePanel ID="updAudioFiles" runat="server">
             <ContentTemplate>
                 <p>

@@ -7,7 +7,7 @@
 <body style="font-family: sans-serif">
     <form runat="server">
         <asp:ScriptManager runat="server" EnablePartialRendering="false" />
-        <p><a href="AgentGreetingSettings.aspx">Greeting settings</a> | <a href="Contact.aspx">Recordings</a> | <a href="Login.aspx">Log out</a></p>
+        <p><a href="AgentGreetingSettings.aspx">Greeting settings</a> | <a href="Contact.aspx">Recordings</a> | <a href="Login.aspx?logout=true">Log out</a></p>
         <fl:WebLicensingControl ID="webLicensingControl" runat="server" />
         <lv:AboutDialog runat="server" />
         <asp:UpdatePanel ID="upMsgBox" runat="server" UpdateMode="Conditional">

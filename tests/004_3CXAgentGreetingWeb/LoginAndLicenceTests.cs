@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Net;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Backend.Tests.AgentGreetingWebTests
@@ -8,13 +9,15 @@ namespace Backend.Tests.AgentGreetingWebTests
     {
         public LoginAndLicenceTests() => WebSession.StartSite();
 
-        private static HttpStatusCode LogIn(WebSession browser, string extension, string pin)
+        private static HttpStatusCode LogIn(WebSession browser, string extension, string pin, bool rememberMe = false)
         {
             browser.Get("Login.aspx");
-            return browser.Post("Login.aspx", new Dictionary<string, string>
+            var fields = new Dictionary<string, string>
             {
                 ["LoginDialog$tbExtension"] = extension, ["LoginDialog$tbPass"] = pin, ["LoginDialog$btnLogin"] = "Log in"
-            }).StatusCode;
+            };
+            if (rememberMe) fields["LoginDialog$rememberme"] = "on";
+            return browser.Post("Login.aspx", fields).StatusCode;
         }
 
         [Fact]
@@ -31,6 +34,15 @@ namespace Backend.Tests.AgentGreetingWebTests
                 Assert.Equal("/AgentGreetingSettings.aspx", browser.Response.Headers.Location.OriginalString);
                 Assert.Equal(HttpStatusCode.OK, browser.Get("AgentGreetingSettings.aspx").StatusCode);
                 Assert.Contains("grid", browser.Html);
+
+                // Log out after a log-in with Remember me: the log-in form shows, the pages send back to it, and logging in again works.
+                Assert.Equal(HttpStatusCode.Found, LogIn(browser, "101", "1234", rememberMe: true));
+                browser.Get("AgentGreetingSettings.aspx");
+                Assert.Equal(HttpStatusCode.OK, browser.Get(Regex.Match(browser.Html, "href=\"([^\"]+)\">Log out").Groups[1].Value).StatusCode);
+                Assert.Contains("id=\"LoginDialog_tbExtension\" value=\"101\"", browser.Html);
+                Assert.Equal(HttpStatusCode.Found, browser.Get("AgentGreetingSettings.aspx").StatusCode);
+                Assert.EndsWith("/Login.aspx", browser.Response.Headers.Location.OriginalString);
+                Assert.Equal(HttpStatusCode.Found, LogIn(browser, "101", "1234"));
             }
         }
 

@@ -18,6 +18,8 @@ namespace _3CXAgentGreetingWeb
                 HttpCookie userinfo = Request.Cookies["userid"];
                 HttpCookie pwdinfo = Request.Cookies["pwd"];
                 HttpCookie chkinfo = Request.Cookies["chk"];
+                if (Request.QueryString["logout"] != null)
+                    Global.loggedout = true;
 
                 if (!IsPostBack)
                 {
