@@ -61,8 +61,7 @@ namespace _3CXAgentGreeting.Shared
 		{
 			get
 			{
-				// This returns an empty string when the key is absent; the three settings below
-				// also fall back to it.
+				// This returns an empty string when the key is absent, as do the three settings below.
 				var returnvalue = string.Empty;
 				try
 				{
@@ -89,9 +88,8 @@ namespace _3CXAgentGreeting.Shared
 					}
 					else
 					{
-			            // When the key is missing, this falls back to the RelayServicesPort value,
-			            // so a port string can end up used as the DNS name.
-			            returnvalue = RelayServicesPort;
+			            // When the key is missing, the DNS name stays empty.
+			            returnvalue = string.Empty;
                     }
                 }
 				catch (Exception ex) { }
@@ -112,9 +110,8 @@ namespace _3CXAgentGreeting.Shared
 					}
 					else
 					{
-						// When the key is missing, this falls back to the RelayServicesPort value
-						// instead of a protocol name.
-						returnvalue = RelayServicesPort;
+						// When the key is missing, the protocol stays empty.
+						returnvalue = string.Empty;
 					}
                 }
 				catch (Exception ex) { }
@@ -135,9 +132,8 @@ namespace _3CXAgentGreeting.Shared
 					}
 					else
 					{
-						// When the key is missing, this falls back to the RelayServicesPort value
-						// instead of an API version.
-						returnvalue = RelayServicesPort;
+						// When the key is missing, the API version stays empty.
+						returnvalue = string.Empty;
 					}
                 }
 				catch (Exception ex) { }

@@ -41,7 +41,7 @@ namespace BargeIn.Data
                     if (System.Configuration.ConfigurationManager.AppSettings.AllKeys.Any(k => k == "RelayServicesProtocol"))
                         svalue1 = System.Configuration.ConfigurationManager.AppSettings["RelayServicesProtocol"];
                     else
-                        svalue1 = Data.MySettings.RelayServicesPort;
+                        svalue1 = string.Empty;
                 }
                 catch (Exception) { }
                 return svalue1;
@@ -76,7 +76,7 @@ namespace BargeIn.Data
                     if (System.Configuration.ConfigurationManager.AppSettings.AllKeys.Any(k => k == "RelayServicesDnsName"))
                         svalue1 = System.Configuration.ConfigurationManager.AppSettings["RelayServicesDnsName"];
                     else
-                        svalue1 = Data.MySettings.RelayServicesPort;
+                        svalue1 = string.Empty;
                 }
                 catch (Exception) { }
                 return svalue1;
