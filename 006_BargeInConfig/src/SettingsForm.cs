@@ -241,8 +241,7 @@ namespace BargeIn.Config
                 {
                     ExtensionGroupsCore = Task.Run(() => rsClient.GetExtensionGroups(3)).Result;
 
-                    // On a read error this returns an empty list, so every 3CX group would count
-                    // as missing and be inserted.
+                    // A read error goes to the catch below, so no group counts as missing.
                     List<string> agentExtensionNumbersList = GetExtensionGroupList();
 
                     // Matching is case-sensitive: "Sales" in 3CX against "sales" in the table
@@ -319,6 +318,7 @@ namespace BargeIn.Config
             catch (Exception ex)
             {
                 Applog.WriteError("Method: GetExtensionGroupList, ERROR: " + ex.Message.ToString());
+                throw;
             }
             return agentsList;
         }
@@ -358,9 +358,9 @@ namespace BargeIn.Config
 
         private void btnSave_Click(object sender, EventArgs e)
         {
-            // This check runs before the try block. Zero passes; only negative values are
-            // rejected. The spin edits themselves limit input to 1–1000.
-            if (Convert.ToInt32(txtbxFrequency.Text) < 0 || Convert.ToInt32(txtbxdelay.Text) < 0)
+            // This check runs before the try block. Zero passes; negative values and a blank or
+            // non-number box are rejected. The spin edits themselves limit input to 1–1000.
+            if (!int.TryParse(txtbxFrequency.Text, out int frequencyValue) || frequencyValue < 0 || !int.TryParse(txtbxdelay.Text, out int delayValue) || delayValue < 0)
             {
                 MessageBox.Show("Freqency and Delay should be greater than zero");
                 return;
@@ -425,9 +425,10 @@ namespace BargeIn.Config
             }
             catch (Exception ex)
             {
-                // Failures are only logged, with no message to the user, including failures that
-                // happen after "Settings Saved Successfully" has been shown.
+                // Failures are logged and shown to the user, including failures that happen after
+                // "Settings Saved Successfully" has been shown.
                 Applog.WriteError("Method: btnSave_Click:  " + ex.Message);
+                MessageBox.Show("Error: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

@@ -100,12 +100,15 @@ namespace Backend.Tests.BargeInConfigTests
             });
         }
 
-        [Fact]
-        public void Save_RefusesANegativeFrequency()
+        [Theory]
+        [InlineData("-5")]
+        [InlineData("")]
+        public void Save_RefusesANegativeOrBlankFrequency(string frequency)
         {
             Open();
             Choose("Sales Team");
-            ui.Run(() => { Control<SpinEdit>("txtbxFrequency").Text = "-5"; Control<TextEdit>("txtBargeExtension").Text = "200"; });
+            // The user selects the box's text and types over it (or deletes it).
+            ui.Run(() => { var box = Control<SpinEdit>("txtbxFrequency"); box.SelectAll(); box.SelectedText = frequency; Control<TextEdit>("txtBargeExtension").Text = "200"; });
 
             Save();
 
