@@ -237,8 +237,9 @@ namespace _3CXAgentGreeting.Service
                                 // Barge only when no connection to this greeting IVR already
                                 // exists for the agent. The same call can raise several update and
                                 // insert events, and this check keeps the greeting from being
-                                // barged in twice.
-                                if (acivr.Count == 0)
+                                // barged in twice; RingingList holds the agent's greeting from the
+                                // barge until DropCallThread ends, so two events at once barge once.
+                                if (acivr.Count == 0 && RingingList.TryAdd(IVR + ":" + ac.DN.Number, ac.CallID.ToString()))
                                 {
                                     Applog.WriteWarning($"BarginBefore update if BarginBeforeTime: {bargeBeforeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}");
                                     // Awaiting here returns control to the event source. Because
@@ -270,7 +271,7 @@ namespace _3CXAgentGreeting.Service
                             {
                                 var acivr = Task.Run(() => rsClient.GetActiveConnectionsByIVR(ivr, ac.DN.Number.ToString())).Result;
                                 Applog.WriteWarning($"Update else acivr count: {acivr.Count}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall},IVR: {ivr}");
-                                if (acivr.Count == 0)
+                                if (acivr.Count == 0 && RingingList.TryAdd(ivr + ":" + ac.DN.Number, ac.CallID.ToString()))
                                 {
                                     bargeBeforeTime = DateTime.Now;
                                     Applog.WriteWarning($"BarginBefore update else BarginBeforeTime: {bargeBeforeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}");
@@ -307,10 +308,10 @@ namespace _3CXAgentGreeting.Service
                     var ivr_List = Task.Run(() => rsClient.GetIVR(ivr)).Result;
                     if (!string.IsNullOrEmpty(ivr_List.PromptFilename))
                     {
-                        // The WAV length comes back as a TimeSpan string and is stored in
-                        // milliseconds, e.g. "00:00:07.5" gives "7500". It is cached in
+                        // The WAV length comes back as a TimeSpan string and is stored in whole
+                        // milliseconds, e.g. "00:00:07.5006" gives "7501". It is cached in
                         // AgentSettings so later calls skip the file lookup.
-                        seconds = Convert.ToString(TimeSpan.Parse(Task.Run(() => rsClient.FileWavDuration(MySettings.PromptPath + ivr_List.PromptFilename)).Result).TotalMilliseconds);
+                        seconds = Convert.ToString(Convert.ToInt32(TimeSpan.Parse(Task.Run(() => rsClient.FileWavDuration(MySettings.PromptPath + ivr_List.PromptFilename)).Result).TotalMilliseconds));
                         UpdateIvrFileDuration(ivr, queueNumber, extension, seconds);
                     }
                     else
@@ -350,6 +351,7 @@ namespace _3CXAgentGreeting.Service
             {
                 ServiceLibrary.Applog.WriteError("DroCallThread   " + ex);
             }
+            RingingList.TryRemove(ivr + ":" + extension, out _);
         }
         /// <summary>
         /// Returns the IVR number configured for this agent in this queue, matching only active
@@ -361,7 +363,7 @@ namespace _3CXAgentGreeting.Service
             var ivrNumber = string.Empty;
             try
             {
-                SqlConnection sqlConnection = new SqlConnection(MySettings.ConnectionString);
+                using SqlConnection sqlConnection = new SqlConnection(MySettings.ConnectionString);
                 sqlConnection.Open();
                 SqlCommand sqlCommand = new SqlCommand(
                     "SELECT " +
@@ -390,7 +392,7 @@ namespace _3CXAgentGreeting.Service
             var FileDuration = string.Empty;
             try
             {
-                SqlConnection sqlConnection = new SqlConnection(MySettings.ConnectionString);
+                using SqlConnection sqlConnection = new SqlConnection(MySettings.ConnectionString);
                 sqlConnection.Open();
                 SqlCommand sqlCommand = new SqlCommand(
                     "SELECT " +
@@ -419,7 +421,7 @@ namespace _3CXAgentGreeting.Service
         {
             try
             {
-                SqlConnection sqlConnection = new SqlConnection(MySettings.ConnectionString);
+                using SqlConnection sqlConnection = new SqlConnection(MySettings.ConnectionString);
                 sqlConnection.Open();
                 SqlCommand sqlCommand;
 
@@ -483,7 +485,7 @@ namespace _3CXAgentGreeting.Service
                             {
                                 var acivr = Task.Run(() => rsClient.GetActiveConnectionsByIVR(IVR, ac.DN.Number.ToString())).Result;
                                 Applog.WriteWarning($"Insert if acivr count: {acivr.Count}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall},IVR: {IVR}");
-                                if (acivr.Count == 0)
+                                if (acivr.Count == 0 && RingingList.TryAdd(IVR + ":" + ac.DN.Number, ac.CallID.ToString()))
                                 {
                                     bargeBeforeTime = DateTime.Now;
                                     Applog.WriteWarning($"BarginBefore insert if BarginBeforeTime: {bargeBeforeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}");
@@ -513,7 +515,7 @@ namespace _3CXAgentGreeting.Service
                             {
                                 var acivr = Task.Run(() => rsClient.GetActiveConnectionsByIVR(ivr, ac.DN.Number.ToString())).Result;
                                 Applog.WriteWarning($"Insert else acivr count: {acivr.Count}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall},IVR: {ivr}");
-                                if (acivr.Count == 0)
+                                if (acivr.Count == 0 && RingingList.TryAdd(ivr + ":" + ac.DN.Number, ac.CallID.ToString()))
                                 {
                                     bargeBeforeTime = DateTime.Now;
                                     Applog.WriteWarning($"BarginBefore insert else BarginBeforeTime: {bargeBeforeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}");

@@ -148,7 +148,7 @@ public class PhoneSystem
                 byteRate = reader.ReadInt32();
             }
             else if (id == "data")
-                return byteRate == 0 ? null : TimeSpan.FromMilliseconds(Math.Round(size * 1000.0 / byteRate));
+                return byteRate == 0 ? null : TimeSpan.FromTicks((long)Math.Round(size * (double)TimeSpan.TicksPerSecond / byteRate));
             reader.BaseStream.Position = next;
         }
         return null;

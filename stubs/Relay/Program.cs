@@ -43,6 +43,8 @@ app.MapMethods("/{version}/{**rest}", new[] { "GET", "POST" }, async (HttpContex
     string resource = slash < 0 ? rest : rest.Substring(0, slash);
     string argument = slash < 0 ? "" : rest.Substring(slash + 1);
     var p = Parameters(argument);
+    // A barge takes the phone system a moment to set up before its leg exists.
+    if (resource == "BargeInCall") await Task.Delay(250);
     lock (phone.Lock)
     {
         switch (resource)

@@ -65,6 +65,41 @@ namespace Backend.Tests.AgentGreetingService
         }
 
         [Fact]
+        public void InsertAndUpdateOfTheSameCallAtOnce_BargeTheGreetingOnce()
+        {
+            AgentRow(true);
+            var attached = new Dictionary<string, string> { ["requested-target-id"] = "800.1234" };
+            StandIns.Relay("POST", "/standin/connections", Call(ConnectionStatus.Talking, attached));
+            StandIns.Relay("PUT", "/standin/connections", Call(ConnectionStatus.Talking, attached));
+
+            Assert.True(StandIns.WaitFor(() => Drops().Count == 1, 15000));
+            System.Threading.Thread.Sleep(1000);
+            Assert.Single(Barges());
+            Assert.Single(Drops());
+            StandIns.Relay("DELETE", $"/standin/connections/{callId}/101");
+        }
+
+        [Fact]
+        public void APromptWithAFractionOfAMillisecond_IsStoredInWholeMilliseconds_AndItsLegDropped()
+        {
+            string prompt = StandIns.RelayFile(StandIns.PromptsPath + "greeting101.wav");
+            StandIns.WriteWav(prompt, 2500.625);
+            try
+            {
+                AgentRow(true);
+                StandIns.Relay("POST", "/standin/connections", Call(ConnectionStatus.Talking, new Dictionary<string, string> { ["requested-target-id"] = "800.1234" }));
+
+                Assert.True(StandIns.WaitFor(() => Drops().Count == 1, 15000));
+                Assert.Equal("2501", StandIns.Scalar(StandIns.AgentGreeting, "SELECT FileDuration FROM AgentSettings WHERE Extension = '101'"));
+            }
+            finally
+            {
+                System.IO.File.Copy(System.IO.Path.Combine(StandIns.Root, "stubs", "Relay", "seed") + StandIns.PromptsPath + "greeting101.wav", prompt, true);
+                StandIns.Relay("DELETE", $"/standin/connections/{callId}/101");
+            }
+        }
+
+        [Fact]
         public void UpdatedCall_WhoseInternalPartyIsTheQueue_GetsTheGreeting()
         {
             AgentRow(true);

@@ -29,10 +29,10 @@ namespace Backend.Tests
         public const string PromptsPath = "/var/lib/3cxpbx/Instance1/Data/Ivr/Prompts/";
 
         /// <summary>A 16-bit mono PCM WAV of the given length.</summary>
-        public static void WriteWav(string file, int milliseconds)
+        public static void WriteWav(string file, double milliseconds)
         {
             const int rate = 8000;
-            int dataBytes = rate * 2 * milliseconds / 1000;
+            int dataBytes = (int)(rate * 2 * milliseconds / 1000);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             using (var w = new BinaryWriter(File.Create(file)))
             {
