@@ -95,8 +95,8 @@ namespace Installer
 
         protected override void PreInstallMethod(Dictionary<string, string> args)
         {
-            // Any exception, including a missing key in args, is logged and swallowed. The base
-            // installer is given no sign that this step failed.
+            // Any exception, including a missing key in args, is logged and passed on to the base
+            // installer, so the install is shown as failed.
             try
             {
                 bool uploadstatus = false;
@@ -145,7 +145,7 @@ namespace Installer
                 // Only the third version part is compared numerically, so 16.0.5 takes
                 // AgentGreeting.zip and 16.0.6 takes AgentGreeting_update7.zip. A major version of
                 // 18.0 always takes the update package, whatever its third part. A version string
-                // with fewer than three parts throws here, and the catch below ends the whole
+                // with fewer than three parts throws here, and the catch below fails the whole
                 // step.
                 if (Convert.ToInt32(version[2].Trim()) >= 6 || fullVersion.Contains("18.0"))
                 {
@@ -216,13 +216,13 @@ namespace Installer
 
                             if (operatingSystem != "WINDOWS")
                             {
-                                var res = Task.Run(() => rsClient.SetLinuxFolderPermissions(promptPath, "-R 777 *")).Result;
+                                var res = Task.Run(() => rsClient.SetLinuxFolderPermissions(promptPath, "-R 775 *")).Result;
                             }
 
 
                             if (operatingSystem != "WINDOWS")
                             {
-                                var res = Task.Run(() => rsClient.SetLinuxFolderPermissions(destpath + "AgentGreeting", "-R 777 *")).Result;
+                                var res = Task.Run(() => rsClient.SetLinuxFolderPermissions(destpath + "AgentGreeting", "-R 775 *")).Result;
                             }
 
                             //upload files
@@ -271,6 +271,7 @@ namespace Installer
             {
                 vtLogger.WriteError(string.Format("GUIINstaller  error: {0}", ex));
                 vtLogger.WriteError(string.Format("GUIINstaller end: {0}", "CFD Process Failed"));
+                throw;
             }
         }
 

@@ -66,8 +66,20 @@ namespace Backend.Tests.InstallerTests
             Assert.Single(StandIns.RelayActions("GUIInstallerCFDPublish", start));
             Assert.Equal("update7", UploadedPackage());
             Assert.Equal(2, StandIns.RelayActions("SetLinuxFolderPermissions", start).Count);
+            // The folders are not made writable for every local user.
+            Assert.All(StandIns.RelayActions("SetLinuxFolderPermissions", start), a => Assert.Equal("-R 775 *", (string)a["args"]["permissions"]));
             Assert.Equal(File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AgentGreetingUtils.dll")),
                 File.ReadAllBytes(StandIns.RelayFile(CallFlowRoot + "AgentGreeting/AgentGreetingUtils.dll")));
+        }
+
+        [Fact]
+        public void PreInstall_FailsTheInstall_WhenTheRelayPortIsLeftBlank()
+        {
+            Assert.ThrowsAny<Exception>(() => new AgentGreetingInstaller(new string[0]).Install(new Dictionary<string, string>
+            {
+                ["RELAYSERVICEHOST"] = "127.0.0.1", ["RELAYSERVICEPORT"] = "", ["CONNECTIONSTRING"] = "Data Source=127.0.0.1,14330;User ID=sa;Password=pw"
+            }));
+            Assert.Empty(StandIns.RelayActions("GUIInstallerCFDPublish", start));
         }
 
         [Fact]
