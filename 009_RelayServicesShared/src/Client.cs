@@ -54,7 +54,9 @@ namespace RelayServices.Shared
 				string path = Path.Combine(codeBase, "appsettings.json").Replace("\\", "/");
 
 				// The settings file is required: if it is missing, Build throws and the whole
-				// constructor falls through to TextLog, leaving log unset.
+				// constructor falls through to TextLog, leaving log unset. The settings and logger
+				// of an earlier Client are disposed first, which closes their file watcher and sinks.
+				(configuration as IDisposable)?.Dispose();
 				configuration = new ConfigurationBuilder().SetBasePath(codeBase)
 				  .AddJsonFile(path, optional: false, reloadOnChange: true)
 				  .Build();
@@ -71,6 +73,7 @@ namespace RelayServices.Shared
 				// 1024 × 1024 × 1024 bytes, or 1 GiB. The positional arguments follow the
 				// WriteTo.File overload order, so inserting or moving one shifts every later
 				// meaning.
+				Log.CloseAndFlush();
 				Log.Logger = new LoggerConfiguration()
 				  .ReadFrom.Configuration(configuration)
 				  .WriteTo.File(logPath, LogEventLevel.Verbose, "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] ({SourceContext}.{Method}) {Message}{NewLine}{Exception}", null, 1073741824, null, false, false, null, rollingInterval, false, retainedFileCountLimit)
@@ -139,10 +142,13 @@ namespace RelayServices.Shared
 		/// </summary>
 		public void Dispose()
 		{
-			// restClient is static, so disposing it here affects every Client instance in the
-			// process, not only this one.
+			// restClient is static and shared by every Client instance in the process, so the
+			// disposed one is replaced by a new one for the same relay.
+			Uri baseAddress = restClient.BaseAddress;
 			restClient.DefaultRequestHeaders.Accept.Clear();
 			restClient.Dispose();
+			restClient = new HttpClient { BaseAddress = baseAddress };
+			restClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 		}
 
 		private static string GetLogPath(string rootPath, IConfigurationRoot configuration)
@@ -228,17 +234,17 @@ namespace RelayServices.Shared
 
 		private static int GetRetainedFileCountLimit()
 		{
-			int limit = 0;
+			// 31 is the file sink's own default, which rejects anything below 1.
+			int limit = 31;
 			try
 			{
 				var retainedFileCountLimit = configuration.GetSection("Serilog:WriteTo:1:Args:retainedFileCountLimit").Value;
-				// Convert.ToInt32(null) returns 0, while non-numeric text throws and also leaves
-				// 0.
-				limit = Convert.ToInt32(retainedFileCountLimit);
+				// A missing setting keeps the default; non-numeric text throws and also keeps it.
+				if (retainedFileCountLimit != null) limit = Convert.ToInt32(retainedFileCountLimit);
 			}
 			catch (Exception ex)
 			{
-				log.Error("GetRetainedFileCountLimit:" + ex.ToString());
+				log?.Error("GetRetainedFileCountLimit:" + ex.ToString());
 			}
 			return limit;
 		}
@@ -326,7 +332,7 @@ namespace RelayServices.Shared
 		/// </returns>
 		public async Task<int> Get3CXSimultaneousCalls()
 		{
-			var simultaneousCalls = string.Empty;
+			string simultaneousCalls = null;
 			try
 			{
 				var resource = "Get3CXSimultaneousCalls/";
@@ -341,8 +347,8 @@ namespace RelayServices.Shared
 			{
 				log.Error("Get3CXSimultaneousCalls:" + ex.ToString());
 			}
-			// The conversion is outside the try, so an empty or non-numeric result, including a
-			// failed request, throws to the caller. Convert.ToInt32 of a null value gives 0.
+			// The conversion is outside the try, so a non-numeric result throws to the caller. A
+			// failed request leaves null, which Convert.ToInt32 turns into 0.
 			return Convert.ToInt32(simultaneousCalls);
 		}
 

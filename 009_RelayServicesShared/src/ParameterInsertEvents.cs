@@ -11,10 +11,9 @@ namespace RelayServices.Shared
     public class ParameterInsertEvents : HubBase
     {
         /// <summary>
-        /// This field is static, so constructing another instance replaces the connection that all
-        /// instances use, including their dispose calls.
+        /// Each instance opens, and disposes, its own connection.
         /// </summary>
-        private static HubConnection connection;
+        private HubConnection connection;
 
         public ParameterInsertEvents() : base()
         {

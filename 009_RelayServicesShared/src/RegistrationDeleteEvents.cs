@@ -12,10 +12,9 @@ namespace RelayServices.Shared
     public class RegistrationDeleteEvents : HubBase
     {
         /// <summary>
-        /// This field is static, so constructing another instance replaces the connection that all
-        /// instances use, including their dispose calls.
+        /// Each instance opens, and disposes, its own connection.
         /// </summary>
-        private static HubConnection connection;
+        private HubConnection connection;
 
         public RegistrationDeleteEvents() : base()
         {

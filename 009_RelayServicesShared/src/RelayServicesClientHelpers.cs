@@ -7,13 +7,11 @@ namespace RelayServices.Shared
     public static class RelayServicesClientHelpers
     {
         /// <summary>
-        /// Sends PATCH through SendAsync. Failures are caught and written to the console, never
-        /// rethrown, so callers always get a response object back.
+        /// Sends PATCH through SendAsync. Failures are written to the console and rethrown, so
+        /// callers never take a failed send for a response.
         /// </summary>
         public static async Task<HttpResponseMessage> PatchAsync(this HttpClient client, string path, HttpContent iContent)
         {
-            // A new HttpResponseMessage defaults to status 200 OK with no content, so a failed
-            // send still comes back as a success.
             HttpResponseMessage response = new HttpResponseMessage();
             try
             {
@@ -25,18 +23,19 @@ namespace RelayServices.Shared
         
                 try
                 {
-                    // A timeout or cancellation surfaces here as TaskCanceledException and leaves
-                    // the default response in place.
+                    // A timeout or cancellation surfaces here as TaskCanceledException.
                     response = await client.SendAsync(request);
                 }
                 catch (TaskCanceledException e)
                 {
                     Console.WriteLine("ERROR: " + e.ToString());
+                    throw;
                 }
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
+                throw;
             }
             return response;
         }

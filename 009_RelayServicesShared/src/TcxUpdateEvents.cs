@@ -12,10 +12,9 @@ namespace RelayServices.Shared
     public class TcxUpdateEvents : HubBase
     {
         /// <summary>
-        /// Static field, so every instance shares one connection and a newly constructed instance
-        /// replaces it.
+        /// Each instance opens, and disposes, its own connection.
         /// </summary>
-        static HubConnection connection;
+        HubConnection connection;
         public TcxUpdateEvents()
         {
             connection = InitHub("TcxUpdateHub");

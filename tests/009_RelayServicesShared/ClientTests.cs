@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using RelayServices.Shared;
 using Xunit;
@@ -63,6 +66,49 @@ namespace Backend.Tests.RelayServicesSharedTests
 
             Assert.Equal(bytes, File.ReadAllBytes(downloaded));
             Assert.Equal(bytes, File.ReadAllBytes(StandIns.RelayFile("/tmp/relaytest/upload_test.bin")));
+        }
+
+        [Fact]
+        public async Task DisposingOneClient_LeavesTheOthersWorking()
+        {
+            new Client("http", "127.0.0.1", 8800, "api").Dispose();
+
+            Assert.Equal("18.0", await client.Get3CXVersion());
+        }
+
+        [Fact]
+        public void SettingsWithoutARetainedFileCount_StillGiveAClientItsLog()
+        {
+            string settings = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "appsettings.json");
+            string original = File.ReadAllText(settings);
+            File.WriteAllText(settings, original.Replace(", \"retainedFileCountLimit\": 7", ""));
+            try
+            {
+                Client.log = null;
+                new Client("http", "127.0.0.1", 8800, "api");
+                Assert.NotNull(Client.log);
+            }
+            finally
+            {
+                File.WriteAllText(settings, original);
+            }
+        }
+
+        [Fact]
+        public async Task FailedRequests_AreNotTakenForAnswers()
+        {
+            // A PATCH that gets no answer in time, or cannot be sent at all, fails instead of coming back as 200 OK.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            string url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/api/SetSkillGroupByQueueAgent/";
+            using (var http = new HttpClient { Timeout = TimeSpan.FromMilliseconds(500) })
+                await Assert.ThrowsAnyAsync<Exception>(() => http.PatchAsync(url, new StringContent("")));
+            listener.Stop();
+            using (var http = new HttpClient())
+                await Assert.ThrowsAnyAsync<Exception>(() => http.PatchAsync(url, new StringContent("")));
+
+            // A request the relay does not answer with success gives no count, and no exception.
+            Assert.Equal(0, await client.Get3CXSimultaneousCalls());
         }
     }
 }
