@@ -12,7 +12,12 @@ using LanvoLix.Common;
 public class AuthLevel
 {
     public static int Manager = 2, User = 1, NotLoggedIn = 0;
-    public static bool isAManager;
+    /// <summary>Whether the user of the current session is a manager.</summary>
+    public static bool isAManager
+    {
+        get { return HttpContext.Current.Session["isAManager"] is true; }
+        set { HttpContext.Current.Session["isAManager"] = value; }
+    }
     public static int Level()
     {
         int level = 0;
@@ -35,6 +40,7 @@ public class AuthLevel
         }
         catch (Exception ex)
         {
+            Global.AppLog.WriteError(ex, "");
         }
 
         return level;

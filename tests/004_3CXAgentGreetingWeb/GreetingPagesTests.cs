@@ -66,6 +66,19 @@ namespace Backend.Tests.AgentGreetingWebTests
         }
 
         [Fact]
+        public void RecordOnTheSettingsPage_StoresTheRow_CallsTheAgent_AndKeepsThePromptFoldersFromOtherUsers()
+        {
+            var start = DateTime.Now;
+            browser.Get("AgentGreetingSettings.aspx");
+            browser.Post("AgentGreetingSettings.aspx", new Dictionary<string, string> { ["pcFileName$txtDescription_inputs"] = "fresh", ["pcFileName$btnRecordMessage"] = "Record" });
+
+            Assert.NotNull(StandIns.Scalar(StandIns.AgentGreeting, "SELECT Id FROM AgentAudio WHERE Extension = '102' AND FileName = 'fresh'"));
+            Assert.Single(StandIns.RelayActions("MakeCall", start));
+            var rights = StandIns.RelayActions("SetLinuxFolderPermissions", start).Select(a => (string)a["args"]["permissions"]).ToList();
+            Assert.Equal(new[] { "-R 775 *", "775" }, rights);
+        }
+
+        [Fact]
         public void Play_MakesTheMp3()
         {
             int id = Recording("hello", 1000);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -37,6 +38,7 @@ namespace Backend.Tests.AgentGreetingWebTests
 
                 // Log out after a log-in with Remember me: the log-in form shows, the pages send back to it, and logging in again works.
                 Assert.Equal(HttpStatusCode.Found, LogIn(browser, "101", "1234", rememberMe: true));
+                Assert.Contains(browser.Response.Headers.GetValues("Set-Cookie"), c => c.StartsWith("pwd=") && c.Contains("HttpOnly"));
                 browser.Get("AgentGreetingSettings.aspx");
                 Assert.Equal(HttpStatusCode.OK, browser.Get(Regex.Match(browser.Html, "href=\"([^\"]+)\">Log out").Groups[1].Value).StatusCode);
                 Assert.Contains("id=\"LoginDialog_tbExtension\" value=\"101\"", browser.Html);
@@ -44,6 +46,23 @@ namespace Backend.Tests.AgentGreetingWebTests
                 Assert.EndsWith("/Login.aspx", browser.Response.Headers.Location.OriginalString);
                 Assert.Equal(HttpStatusCode.Found, LogIn(browser, "101", "1234"));
             }
+        }
+
+        [Fact]
+        public void WithoutALogIn_ThePagesEndAtTheRedirect_AndTheirPostbacksRunNoHandler()
+        {
+            var start = System.DateTime.Now;
+            using (var stranger = new WebSession())
+            {
+                Assert.Equal(HttpStatusCode.Found, stranger.Get("Contact.aspx").StatusCode);
+                Assert.DoesNotContain("__VIEWSTATE", stranger.Html);
+                Assert.Equal(HttpStatusCode.Found, stranger.Get("AgentGreetingSettings.aspx").StatusCode);
+                Assert.DoesNotContain("__VIEWSTATE", stranger.Html);
+
+                stranger.Post("AgentGreetingSettings.aspx", new Dictionary<string, string> { ["pcFileName$txtDescription_inputs"] = "x", ["pcFileName$btnRecordMessage"] = "Record" });
+                Assert.Equal(HttpStatusCode.Found, stranger.Response.StatusCode);
+            }
+            Assert.Empty(StandIns.RelayActions("SetLinuxFolderPermissions", start));
         }
 
         [Fact]

@@ -150,6 +150,8 @@ namespace VersionUpdater
         /// <returns>The build number of the installer application</returns>
         protected string GetInstalledVersionNumber()
         {
+            // Built in a local, so concurrent requests don't append to each other's text.
+            string installedVer = string.Empty;
             try
             {
                 // Pick the current version of the application
@@ -244,7 +246,8 @@ namespace VersionUpdater
         /// <returns>True or False based on comparison of the application version numbers</returns>
         protected bool IsLatestGreaterThanInstalled(string installedVer, string latestVer)
         {
-            bool answer = true;
+            // A latest version that can't be read, such as the empty one of a failed download, is not newer.
+            bool answer = false;
 
             try
             {

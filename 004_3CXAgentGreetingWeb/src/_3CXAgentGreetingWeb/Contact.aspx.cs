@@ -31,14 +31,13 @@ namespace _3CXAgentGreetingWeb
         protected void Page_Load(object sender, EventArgs e)
         {
             CommonGridColors.CommonGridColor(gvAudioFiles);
+            // Every request, postbacks too, is checked; the redirect ends it, so no handler runs.
+            if (AuthLevel.Level() == 0)
+            {
+                Response.Redirect("~/Login.aspx", true);
+            }
             try
             {
-                if (AuthLevel.Level() == 0)
-                {
-                    
-                    Response.Redirect("~/Login.aspx",false);
-                    return;
-                }
                 if (!IsPostBack)
                 {
                     if (Session["LoginExt"] != null)
@@ -152,8 +151,8 @@ namespace _3CXAgentGreetingWeb
             catch (Exception ex)
             {
 
-                // Failures here are only logged; the user sees no dialog when a delete throws.
                 AppLog.WriteError("Method: DeleteCallLog, ERROR: " + ex.Message);
+                DialogShow("Could not delete the recording: " + ex.Message, "Error", "Error.png", 350);
             }
         }
 
@@ -373,8 +372,8 @@ namespace _3CXAgentGreetingWeb
         }
         /// <summary>
         /// Inserts a recording row and returns its new identity; the caller builds the remote file
-        /// name from it. It returns 0 when the insert fails, and only a log entry marks the
-        /// failure.
+        /// name from it. It returns 0 when the insert fails, after logging it, and the callers stop
+        /// there.
         /// </summary>
         private int CreateVoicemail(string extension, string fileName)
         {
@@ -626,6 +625,11 @@ namespace _3CXAgentGreetingWeb
             }
 
             var autoVoiceMailId = CreateVoicemail(extension, recordingName);
+            if (autoVoiceMailId == 0)
+            {
+                DialogShow("The recording could not be saved. Please try again.", "Error", "Error.png", 350);
+                return;
+            }
             var _autoVoiceMailId = autoVoiceMailId.ToString();
             LoadAudioList(extension);
             // Order matters: old pending entries are cleared before the new row id is added, so
@@ -663,11 +667,16 @@ namespace _3CXAgentGreetingWeb
                 // The display name is the uploaded file's base name; unlike the record path, no
                 // duplicate check is made here.
                 int audioFileId = CreateVoicemail(Session["LoginExt"].ToString(), Path.GetFileNameWithoutExtension(e.UploadedFile.FileName));
+                if (audioFileId == 0)
+                {
+                    DialogShow("The recording could not be saved. Please try again.", "Error", "Error.png", 350);
+                    return;
+                }
                 string ainfileName = Session["LoginExt"].ToString() + "_" + audioFileId.ToString();
                 string path = HttpContext.Current.Server.MapPath("Uploads\\" + Path.GetFileNameWithoutExtension(e.UploadedFile.FileName) + ".wav");
                 // The local file is renamed to "<extension>_<row id>.wav", the same name form used
                 // for delete and play. If the name is already taken the rename throws, and the
-                // exception is only logged.
+                // exception is logged and shown.
                 Microsoft.VisualBasic.FileIO.FileSystem.RenameFile(path, ainfileName + ".wav");
                
                 if (MySettings.UseCoreRelay)
@@ -719,7 +728,8 @@ namespace _3CXAgentGreetingWeb
             }
             catch (Exception ex)
             {
-                AppLog.WriteInfo("FileUpload Error  :" + ex.Message);
+                AppLog.WriteError("FileUpload Error  :" + ex.Message);
+                DialogShow("Could not upload the audio file: " + ex.Message, "Error", "Error.png", 350);
             }
         }
 

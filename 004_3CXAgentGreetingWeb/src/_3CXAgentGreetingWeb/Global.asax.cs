@@ -12,8 +12,6 @@ namespace _3CXAgentGreetingWeb
 {
     public class Global : System.Web.HttpApplication
     {
-        public static bool loggedout = false;
-
         public static FenriTiaLogger AppLog = new FenriTiaLogger("3CX AgentGreeting Web", true);
         public static readonly IApplicationMultiTenantHelper MyApplicationMultiTenantHelper = new ApplicationMultiTenantHelper();
 

@@ -19,7 +19,7 @@ namespace _3CXAgentGreetingWeb
                 HttpCookie pwdinfo = Request.Cookies["pwd"];
                 HttpCookie chkinfo = Request.Cookies["chk"];
                 if (Request.QueryString["logout"] != null)
-                    Global.loggedout = true;
+                    Session["LoggedOut"] = true;
 
                 if (!IsPostBack)
                 {
@@ -45,7 +45,7 @@ namespace _3CXAgentGreetingWeb
                     Session["AuthLevel"] = 0;
                     if (userinfo != null && pwdinfo != null && chkinfo != null)
                     {
-                        if (!Global.loggedout)
+                        if (!(Session["LoggedOut"] is true))
                         {
                             ClearCookies = false;
                             btnLogin_Click(sender, e);
@@ -75,6 +75,9 @@ namespace _3CXAgentGreetingWeb
                     userinfo.Expires = DateTime.Now.AddDays(7);
                     pwdinfo.Expires = DateTime.Now.AddDays(7);
                     chkinfo.Expires = DateTime.Now.AddDays(7);
+                    // Script can't read them, and over https they are never sent in clear.
+                    userinfo.HttpOnly = pwdinfo.HttpOnly = chkinfo.HttpOnly = true;
+                    userinfo.Secure = pwdinfo.Secure = chkinfo.Secure = Request.IsSecureConnection;
 
                     Response.Cookies.Add(userinfo);
                     Response.Cookies.Add(pwdinfo);
@@ -134,7 +137,7 @@ namespace _3CXAgentGreetingWeb
                     if (nativeextencountered)
                     {
                         string returnstring = string.Empty;
-                        Global.loggedout = false;
+                        Session["LoggedOut"] = false;
 
                         Session["LoginExt"] = LoginDialog.tbExtensionText.Trim();
                         Session["LoginName"] = nativeext;
@@ -212,6 +215,7 @@ namespace _3CXAgentGreetingWeb
             }
             catch (Exception x)
             {
+                D3cxFullName = "Error";
                 Global.AppLog.WriteError(x, "");
             }
             return D3cxFullName.Trim();

@@ -44,8 +44,9 @@ namespace _3CXAgentGreetingWeb
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Global.AppLog.WriteError(ex, "");
             }
 
             return list;
@@ -78,8 +79,9 @@ namespace _3CXAgentGreetingWeb
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Global.AppLog.WriteError(ex, "");
             }
 
             return list;

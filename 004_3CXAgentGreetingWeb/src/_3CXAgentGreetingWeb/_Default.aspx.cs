@@ -25,14 +25,15 @@ namespace _3CXAgentGreetingWeb
         private dynamic relayClient;
         protected void Page_Load(object sender, EventArgs e)
         {
+            // Every request, postbacks too, is checked; the redirect ends it, so no handler runs.
+            if (AuthLevel.Level() == 0)
+            {
+                Response.Redirect("~/Login.aspx", true);
+            }
             try
             {
                 if (!IsPostBack)
                 {
-                    if (AuthLevel.Level() == 0)
-                    {
-                        Response.Redirect("~/Login.aspx", false);
-                    }
                     if (string.IsNullOrEmpty(MySettings.PromptPath))
                     {
                         MySettings.PromptPath = Task.Run(() => Global.rsClient.GetPromptsPath()).Result;
@@ -274,10 +275,10 @@ namespace _3CXAgentGreetingWeb
                     AppLog.WriteError("Getfilename : invalid file name " + filename + "_" + strextension);
                     return;
                 }
-                SqlConnection _conn = new SqlConnection(MySettings.ConnectionString);
+                using SqlConnection _conn = new SqlConnection(MySettings.ConnectionString);
                 _conn.Open();
                 string _sql = "SELECT  [Id] FROM AgentAudio WHERE Filename = @Filename and Extension = @Extension ";
-                SqlCommand _cmd = new SqlCommand(_sql, _conn);
+                using SqlCommand _cmd = new SqlCommand(_sql, _conn);
                 _cmd.CommandType = CommandType.Text;
                 _cmd.Parameters.Add("Filename", SqlDbType.VarChar).Value = filename;
                 _cmd.Parameters.Add("Extension", SqlDbType.VarChar).Value = strextension;
@@ -342,7 +343,7 @@ namespace _3CXAgentGreetingWeb
                 {
 
 
-                    Task.Run(() => Global.rsClient.DeleteIVR(ivr));
+                    Task.Run(() => Global.rsClient.DeleteIVR(ivr)).Wait();
                     Thread.Sleep(3000);
                     IVR ivr_List;
                     ivr_List = Task.Run(() => Global.rsClient.CreateIVR(ivr, ivr, fileName + "_" + strextension + ".wav", "", strduration, strduration)).Result;
@@ -371,7 +372,7 @@ namespace _3CXAgentGreetingWeb
 
                 IVR ivr_List2 = Task.Run(() => Global.rsClient.GetIVR(ivr)).Result;
 
-                if (ivr_List2.Number != null && ivr_List2.Number != "")
+                if (ivr_List2 != null && ivr_List2.Number != null && ivr_List2.Number != "")
                 {
                     DialogShow("IVR already existed in 3CX Management Console, Please Choose another one", "WARNING", "Exclaim.png", 350);
                     e.Cancel = true;
@@ -813,7 +814,7 @@ namespace _3CXAgentGreetingWeb
             string operatingsystem = Task.Run(() => Global.rsClient.GetServerOperatingSystem()).Result;
             if (operatingsystem != "WINDOWS")
             {
-                permissionflag = Task.Run(() => Global.rsClient.SetLinuxFolderPermissions("/var/lib/3cxpbx/Instance1/Data/Ivr/Prompts/Callflows", "-R 777 *")).Result;
+                permissionflag = Task.Run(() => Global.rsClient.SetLinuxFolderPermissions("/var/lib/3cxpbx/Instance1/Data/Ivr/Prompts/Callflows", "-R 775 *")).Result;
 
                 if (!permissionflag)
                 {
@@ -821,7 +822,7 @@ namespace _3CXAgentGreetingWeb
                     return;
                 }
 
-                permissionflag = Task.Run(() => Global.rsClient.SetLinuxFolderPermissions("/var/lib/3cxpbx/Instance1/Data/Ivr/Prompts/Callflows/agentgreeting", "777")).Result;
+                permissionflag = Task.Run(() => Global.rsClient.SetLinuxFolderPermissions("/var/lib/3cxpbx/Instance1/Data/Ivr/Prompts/Callflows/agentgreeting", "775")).Result;
 
                 if (!permissionflag)
                 {
@@ -848,6 +849,11 @@ namespace _3CXAgentGreetingWeb
             }
 
             int voicemailId = CreateVoicemail(extension, fileName);
+            if (voicemailId == 0)
+            {
+                DialogShow("The recording could not be saved. Please try again.", "Error", "Error.png", 350);
+                return;
+            }
             string strvoicemailId = voicemailId.ToString();
 
             if (MySettings.UseCoreRelay)
@@ -888,7 +894,7 @@ namespace _3CXAgentGreetingWeb
                         for (int i = 0; i <= _dataTable.Rows.Count - 1; i++)
                         {
 
-                            Task.Run(() => Global.rsClient.DeleteIVR(_dataTable.Rows[i]["IVR"].ToString()));
+                            Task.Run(() => Global.rsClient.DeleteIVR(_dataTable.Rows[i]["IVR"].ToString())).Wait();
                             Thread.Sleep(2000);
                             IVR ivr_List;
                             ivr_List = Task.Run(() => Global.rsClient.CreateIVR(_dataTable.Rows[i]["IVR"].ToString(), _dataTable.Rows[i]["IVR"].ToString(), "Empty.wav", "", _dataTable.Rows[i]["Duration"].ToString(), _dataTable.Rows[i]["Duration"].ToString())).Result;
@@ -936,6 +942,8 @@ namespace _3CXAgentGreetingWeb
                     using (SqlCommand cmd = new SqlCommand(sql, conn))
                     {
                         DataTable _dataTable = new DataTable();
+                        cmd.Parameters.Add("@FileName", SqlDbType.NVarChar).Value = fileName;
+                        cmd.Parameters.Add("@Extension", SqlDbType.NVarChar).Value = strextension;
                         SqlDataAdapter da = new SqlDataAdapter(cmd);
                         da.Fill(_dataTable);
                         grid.DataSource = _dataTable;
