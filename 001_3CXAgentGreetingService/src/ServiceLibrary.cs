@@ -24,7 +24,6 @@ namespace _3CXAgentGreeting.Service
         ConnectionUpdateEvents connectionUpdateEvents;
         ConnectionDeleteEvents connectionDeleteEvents;
         private static FenriTiaLogger Applog = new FenriTiaLogger("3CX Agent Greetings Library", true);
-        private List<string> CallId = new List<string>();
         /// <summary>
         /// Shared by all instances. It is built from settings when the type is first used, so the
         /// settings must be valid before any ServiceLibrary is touched.
@@ -105,10 +104,10 @@ namespace _3CXAgentGreeting.Service
         {
             try
             {
-                int dictCapacity = 101;
-                int cLevel = Environment.ProcessorCount * 4;
+                int capacity = 101;
+                int concurrencyLevel = Environment.ProcessorCount * 4;
 
-                RingingList = new ConcurrentDictionary<string, string>(cLevel, dictCapacity);
+                RingingList = new ConcurrentDictionary<string, string>(concurrencyLevel, capacity);
             }
             catch (Exception ex)
             {
@@ -184,7 +183,7 @@ namespace _3CXAgentGreeting.Service
         /// </summary>
         private async void HandlePhoneSystemUpdateEvent(object sender, ConnectionEventArgs e)
         {
-            DateTime bargeBeforeTime = DateTime.Now;
+            DateTime bargeTime = DateTime.Now;
             var properties = "";
             try
             {
@@ -207,12 +206,12 @@ namespace _3CXAgentGreeting.Service
                         string queueNumber = string.Empty;
                         if (ac.AttachedData.ContainsKey("requested-target-id"))
                         {
-                            var requestedTID = ac.AttachedData["requested-target-id"].ToString();
-                            var requestCallIndex = requestedTID.IndexOf('.');
+                            var requestedTargetId = ac.AttachedData["requested-target-id"].ToString();
+                            var dotIndex = requestedTargetId.IndexOf('.');
                             // The queue number is the part before the first dot, e.g. "800.1234"
                             // gives "800". If there is no dot, IndexOf returns -1 and Substring
                             // throws. The outer catch logs that and no greeting is played.
-                            queueNumber = requestedTID.Substring(0, requestCallIndex);
+                            queueNumber = requestedTargetId.Substring(0, dotIndex);
                         }
                         else if (ac.AttachedData.ContainsKey("extnumber"))
                         {
@@ -224,35 +223,35 @@ namespace _3CXAgentGreeting.Service
                         // number that is not a queue stops here.
                         if (queue != null && queue.Number == queueNumber)
                         {
-                            string IVR = GetIvrNumber(queueNumber, ac.DN.Number.ToString());
-                            Applog.WriteWarning($"update if GetIvrNumber(): {IVR}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}");
+                            string ivr = GetIvrNumber(queueNumber, ac.DN.Number.ToString());
+                            Applog.WriteWarning($"update if GetIvrNumber(): {ivr}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}");
                             // An empty string means the agent has no active greeting row for this
                             // queue, or the lookup failed and was logged. Either way nothing is
                             // barged.
-                            if (IVR != "")
+                            if (ivr != "")
                             {
 
-                                var acivr = Task.Run(() => rsClient.GetActiveConnectionsByIVR(IVR, ac.DN.Number.ToString())).Result;
-                                Applog.WriteWarning($"Update if acivr count: {acivr.Count}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall},IVR: {IVR}");
+                                var ivrConnections = Task.Run(() => rsClient.GetActiveConnectionsByIVR(ivr, ac.DN.Number.ToString())).Result;
+                                Applog.WriteWarning($"Update if acivr count: {ivrConnections.Count}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall},IVR: {ivr}");
                                 // Barge only when no connection to this greeting IVR already
                                 // exists for the agent. The same call can raise several update and
                                 // insert events, and this check keeps the greeting from being
                                 // barged in twice; RingingList holds the agent's greeting from the
                                 // barge until DropCallThread ends, so two events at once barge once.
-                                if (acivr.Count == 0 && RingingList.TryAdd(IVR + ":" + ac.DN.Number, ac.CallID.ToString()))
+                                if (ivrConnections.Count == 0 && RingingList.TryAdd(ivr + ":" + ac.DN.Number, ac.CallID.ToString()))
                                 {
-                                    Applog.WriteWarning($"BarginBefore update if BarginBeforeTime: {bargeBeforeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}");
+                                    Applog.WriteWarning($"BarginBefore update if BarginBeforeTime: {bargeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}");
                                     // Awaiting here returns control to the event source. Because
                                     // the handler is async void, exceptions after this await still
                                     // reach the catch below and never reach the caller.
-                                    bool bargeStatus = await Task.Run(() => rsClient.BargeInCall(IVR, ac.DN.Number));
-                                    bargeBeforeTime = DateTime.Now;
-                                    Applog.WriteWarning($"Barginafter update if BarginafterTime: {bargeBeforeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}, BargeInCallStatus: {bargeStatus}");
+                                    bool bargeStatus = await Task.Run(() => rsClient.BargeInCall(ivr, ac.DN.Number));
+                                    bargeTime = DateTime.Now;
+                                    Applog.WriteWarning($"Barginafter update if BarginafterTime: {bargeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}, BargeInCallStatus: {bargeStatus}");
                                     // The drop is started as a separate task so the event handler
                                     // does not wait for the prompt to finish playing. The task is
                                     // not awaited, and any failure inside it is logged by
                                     // DropCallThread itself.
-                                    new Task(() => { DropCallThread(IVR, ac.DN.Number, queueNumber); }).Start();
+                                    new Task(() => { DropCallThread(ivr, ac.DN.Number, queueNumber); }).Start();
                                 }
                             }
                         }
@@ -269,15 +268,15 @@ namespace _3CXAgentGreeting.Service
                             Applog.WriteWarning($"Update else GetIvrNumber(): {ivr}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}");
                             if (ivr != "")
                             {
-                                var acivr = Task.Run(() => rsClient.GetActiveConnectionsByIVR(ivr, ac.DN.Number.ToString())).Result;
-                                Applog.WriteWarning($"Update else acivr count: {acivr.Count}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall},IVR: {ivr}");
-                                if (acivr.Count == 0 && RingingList.TryAdd(ivr + ":" + ac.DN.Number, ac.CallID.ToString()))
+                                var ivrConnections = Task.Run(() => rsClient.GetActiveConnectionsByIVR(ivr, ac.DN.Number.ToString())).Result;
+                                Applog.WriteWarning($"Update else acivr count: {ivrConnections.Count}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall},IVR: {ivr}");
+                                if (ivrConnections.Count == 0 && RingingList.TryAdd(ivr + ":" + ac.DN.Number, ac.CallID.ToString()))
                                 {
-                                    bargeBeforeTime = DateTime.Now;
-                                    Applog.WriteWarning($"BarginBefore update else BarginBeforeTime: {bargeBeforeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}");
+                                    bargeTime = DateTime.Now;
+                                    Applog.WriteWarning($"BarginBefore update else BarginBeforeTime: {bargeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}");
                                     bool bargeStatus = await Task.Run(() => rsClient.BargeInCall(ivr, ac.DN.Number));
-                                    bargeBeforeTime = DateTime.Now;
-                                    Applog.WriteWarning($"Barginafter update else BarginafterTime: {bargeBeforeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}, BargeInCallStatus: {bargeStatus}");
+                                    bargeTime = DateTime.Now;
+                                    Applog.WriteWarning($"Barginafter update else BarginafterTime: {bargeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}, BargeInCallStatus: {bargeStatus}");
                                     new Task(() => { DropCallThread(ivr, ac.DN.Number, queueNumber); }).Start();
                                 }
                             }
@@ -300,51 +299,51 @@ namespace _3CXAgentGreeting.Service
         {
             try
             {
-                var seconds = GetIvrPromptDuration(ivr, queueNumber, extension);
+                var milliseconds = GetIvrPromptDuration(ivr, queueNumber, extension);
                 // No cached duration, or a failed lookup, returns an empty string. The duration is
                 // then measured from the IVR's prompt file.
-                if (string.IsNullOrEmpty(seconds))
+                if (string.IsNullOrEmpty(milliseconds))
                 {
-                    var ivr_List = Task.Run(() => rsClient.GetIVR(ivr)).Result;
-                    if (!string.IsNullOrEmpty(ivr_List.PromptFilename))
+                    var ivrDetails = Task.Run(() => rsClient.GetIVR(ivr)).Result;
+                    if (!string.IsNullOrEmpty(ivrDetails.PromptFilename))
                     {
                         // The WAV length comes back as a TimeSpan string and is stored in whole
                         // milliseconds, e.g. "00:00:07.5006" gives "7501". It is cached in
                         // AgentSettings so later calls skip the file lookup.
-                        seconds = Convert.ToString(Convert.ToInt32(TimeSpan.Parse(Task.Run(() => rsClient.FileWavDuration(MySettings.PromptPath + ivr_List.PromptFilename)).Result).TotalMilliseconds));
-                        UpdateIvrFileDuration(ivr, queueNumber, extension, seconds);
+                        milliseconds = Convert.ToString(Convert.ToInt32(TimeSpan.Parse(Task.Run(() => rsClient.FileWavDuration(MySettings.PromptPath + ivrDetails.PromptFilename)).Result).TotalMilliseconds));
+                        UpdateIvrFileDuration(ivr, queueNumber, extension, milliseconds);
                     }
                     else
                     {
                         // With no prompt file there is no extra wait. The drop then happens right
                         // after the fixed delay below.
-                        seconds = "0";
+                        milliseconds = "0";
                     }
                 }
                 // A fixed 5 second pause before the connection lookup, so the barged-in leg can
                 // show up as an active connection.
                 Thread.Sleep(5000);
-                var acivr = Task.Run(() => rsClient.GetActiveConnectionsByIVR(ivr, extension)).Result;
+                var ivrConnections = Task.Run(() => rsClient.GetActiveConnectionsByIVR(ivr, extension)).Result;
                 if (MySettings.Debug)
-                    Applog.WriteInfo($"DroCallThread started drop call Sec:{seconds},ivr: {ivr}, Extension: {extension}");
+                    Applog.WriteInfo($"DroCallThread started drop call Sec:{milliseconds},ivr: {ivr}, Extension: {extension}");
                 // If the greeting leg is already gone, for example because the caller or agent
                 // hung up, there is nothing to drop.
-                if (acivr.Count != 0)
+                if (ivrConnections.Count != 0)
                 {
-                    for (int i = 0; i < acivr.Count; i++)
+                    for (int i = 0; i < ivrConnections.Count; i++)
                     {
-                        var connectionProperties = PrepareConnectionProperties(acivr[i]);
+                        var connectionProperties = PrepareConnectionProperties(ivrConnections[i]);
                         Applog.WriteWarning("Step DroCallThread: Connection Data is: " + connectionProperties +
-                            ",\n acivr[i]: " + acivr[i]?.ToString() +
-                            ",\n acivr count: " + acivr.Count);
+                            ",\n acivr[i]: " + ivrConnections[i]?.ToString() +
+                            ",\n acivr count: " + ivrConnections.Count);
                     }
                     // Waits for the stored prompt length in milliseconds. Convert.ToInt32 throws
                     // on a non-integer value, and that exception is logged by the catch below.
-                    Thread.Sleep(Convert.ToInt32(seconds));
+                    Thread.Sleep(Convert.ToInt32(milliseconds));
                     // Only the first connection found is dropped, even when more than one is
                     // logged above.
-                    var dropcallStatus = await rsClient.DropCall(acivr[0].CallID, acivr[0].DN.Number);
-                    Applog.WriteInfo($"DroCallThread thread ended ivr:" + ivr + ",\nCallId: " + acivr[0].CallID.ToString()+",\n acivr[0].DN.Number: " + acivr[0].DN.Number+",\n dropCallStatus:"+dropcallStatus);
+                    var dropcallStatus = await rsClient.DropCall(ivrConnections[0].CallID, ivrConnections[0].DN.Number);
+                    Applog.WriteInfo($"DroCallThread thread ended ivr:" + ivr + ",\nCallId: " + ivrConnections[0].CallID.ToString()+",\n acivr[0].DN.Number: " + ivrConnections[0].DN.Number+",\n dropCallStatus:"+dropcallStatus);
                 }
             }
             catch (Exception ex)
@@ -381,7 +380,7 @@ namespace _3CXAgentGreeting.Service
             {
                 ServiceLibrary.Applog.WriteError("GetIvrNumber  " + ex);
             }
-            return ivrNumber.ToString();
+            return ivrNumber;
         }
         /// <summary>
         /// Returns the cached prompt length in milliseconds as a string. An empty result means the
@@ -389,7 +388,7 @@ namespace _3CXAgentGreeting.Service
         /// </summary>
         private string GetIvrPromptDuration(string ivr, string queueNumber, string agentNumber)
         {
-            var FileDuration = string.Empty;
+            var fileDuration = string.Empty;
             try
             {
                 using SqlConnection sqlConnection = new SqlConnection(MySettings.ConnectionString);
@@ -405,27 +404,25 @@ namespace _3CXAgentGreeting.Service
                 sqlCommand.Parameters.Add("Extension", SqlDbType.VarChar).Value = agentNumber;
                 sqlCommand.Parameters.Add("IVR", SqlDbType.VarChar).Value = ivr;
                 sqlCommand.Parameters.Add("Active", SqlDbType.Bit).Value = true;
-                FileDuration = Convert.ToString(sqlCommand.ExecuteScalar());
+                fileDuration = Convert.ToString(sqlCommand.ExecuteScalar());
             }
             catch (Exception ex)
             {
                 ServiceLibrary.Applog.WriteError("GetIvrPromptDuration  " + ex);
             }
-            return FileDuration;
+            return fileDuration;
         }
         /// <summary>
         /// Stores the measured prompt length for the queue, IVR and extension row. Unlike the
         /// reads, this update does not filter on Active.
         /// </summary>
-        private void UpdateIvrFileDuration(string ivr, string queueNumber, string agentNumber, string totalSeconds)
+        private void UpdateIvrFileDuration(string ivr, string queueNumber, string agentNumber, string milliseconds)
         {
             try
             {
                 using SqlConnection sqlConnection = new SqlConnection(MySettings.ConnectionString);
                 sqlConnection.Open();
-                SqlCommand sqlCommand;
-
-                sqlCommand = new SqlCommand("UPDATE [AgentSettings] SET [FileDuration] = @FileDuration WHERE [Queue] = @Queue AND [IVR] = @IVR AND [Extension]=@Extension", sqlConnection)
+                SqlCommand sqlCommand = new SqlCommand("UPDATE [AgentSettings] SET [FileDuration] = @FileDuration WHERE [Queue] = @Queue AND [IVR] = @IVR AND [Extension]=@Extension", sqlConnection)
                 {
                     CommandType = CommandType.Text
                 };
@@ -433,7 +430,7 @@ namespace _3CXAgentGreeting.Service
                 sqlCommand.Parameters.Add("Queue", SqlDbType.VarChar).Value = queueNumber;
                 sqlCommand.Parameters.Add("Extension", SqlDbType.VarChar).Value = agentNumber;
                 sqlCommand.Parameters.Add("IVR", SqlDbType.VarChar).Value = ivr;
-                sqlCommand.Parameters.Add("FileDuration", SqlDbType.VarChar).Value = totalSeconds;
+                sqlCommand.Parameters.Add("FileDuration", SqlDbType.VarChar).Value = milliseconds;
                 sqlCommand.ExecuteNonQuery();
 
             }
@@ -448,7 +445,7 @@ namespace _3CXAgentGreeting.Service
         /// </summary>
         private async void HandlePhoneSystemInsertEvent(object sender, ConnectionEventArgs e)
         {
-            DateTime bargeBeforeTime = DateTime.Now;
+            DateTime bargeTime = DateTime.Now;
             var properties = "";
             try
             {
@@ -469,9 +466,9 @@ namespace _3CXAgentGreeting.Service
                         string queueNumber = string.Empty;
                         if (ac.AttachedData.ContainsKey("requested-target-id"))
                         {
-                            var requestedTID = ac.AttachedData["requested-target-id"].ToString();
-                            var requestCallIndex = requestedTID.IndexOf('.');
-                            queueNumber = requestedTID.Substring(0, requestCallIndex);
+                            var requestedTargetId = ac.AttachedData["requested-target-id"].ToString();
+                            var dotIndex = requestedTargetId.IndexOf('.');
+                            queueNumber = requestedTargetId.Substring(0, dotIndex);
                         } else if (ac.AttachedData.ContainsKey("extnumber"))
                         {
                             queueNumber = ac.AttachedData["extnumber"].ToString();
@@ -479,20 +476,20 @@ namespace _3CXAgentGreeting.Service
                         var queue = Task.Run(() => rsClient.GetQueueExtension(queueNumber, 3)).Result;
                         if (queue != null && queue.Number == queueNumber)
                         {
-                            string IVR = GetIvrNumber(queueNumber, ac.DN.Number.ToString());
-                            Applog.WriteWarning($"Insert if GetIvrNumber(): {IVR}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}");
-                            if (IVR != "")
+                            string ivr = GetIvrNumber(queueNumber, ac.DN.Number.ToString());
+                            Applog.WriteWarning($"Insert if GetIvrNumber(): {ivr}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}");
+                            if (ivr != "")
                             {
-                                var acivr = Task.Run(() => rsClient.GetActiveConnectionsByIVR(IVR, ac.DN.Number.ToString())).Result;
-                                Applog.WriteWarning($"Insert if acivr count: {acivr.Count}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall},IVR: {IVR}");
-                                if (acivr.Count == 0 && RingingList.TryAdd(IVR + ":" + ac.DN.Number, ac.CallID.ToString()))
+                                var ivrConnections = Task.Run(() => rsClient.GetActiveConnectionsByIVR(ivr, ac.DN.Number.ToString())).Result;
+                                Applog.WriteWarning($"Insert if acivr count: {ivrConnections.Count}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall},IVR: {ivr}");
+                                if (ivrConnections.Count == 0 && RingingList.TryAdd(ivr + ":" + ac.DN.Number, ac.CallID.ToString()))
                                 {
-                                    bargeBeforeTime = DateTime.Now;
-                                    Applog.WriteWarning($"BarginBefore insert if BarginBeforeTime: {bargeBeforeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}");
-                                    bool bargeStatus = await Task.Run(() => rsClient.BargeInCall(IVR, ac.DN.Number));
-                                    bargeBeforeTime = DateTime.Now;
-                                    Applog.WriteWarning($"Barginafter insert if BarginafterTime: {bargeBeforeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}, BargeInCallStatus: {bargeStatus}");
-                                    new Task(() => { DropCallThread(IVR, ac.DN.Number, queueNumber); }).Start();
+                                    bargeTime = DateTime.Now;
+                                    Applog.WriteWarning($"BarginBefore insert if BarginBeforeTime: {bargeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}");
+                                    bool bargeStatus = await Task.Run(() => rsClient.BargeInCall(ivr, ac.DN.Number));
+                                    bargeTime = DateTime.Now;
+                                    Applog.WriteWarning($"Barginafter insert if BarginafterTime: {bargeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}, BargeInCallStatus: {bargeStatus}");
+                                    new Task(() => { DropCallThread(ivr, ac.DN.Number, queueNumber); }).Start();
                                 }
                             }
                         }
@@ -513,15 +510,15 @@ namespace _3CXAgentGreeting.Service
                             Applog.WriteWarning($"Insert else GetIvrNumber(): {ivr}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}");
                             if (ivr != "")
                             {
-                                var acivr = Task.Run(() => rsClient.GetActiveConnectionsByIVR(ivr, ac.DN.Number.ToString())).Result;
-                                Applog.WriteWarning($"Insert else acivr count: {acivr.Count}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall},IVR: {ivr}");
-                                if (acivr.Count == 0 && RingingList.TryAdd(ivr + ":" + ac.DN.Number, ac.CallID.ToString()))
+                                var ivrConnections = Task.Run(() => rsClient.GetActiveConnectionsByIVR(ivr, ac.DN.Number.ToString())).Result;
+                                Applog.WriteWarning($"Insert else acivr count: {ivrConnections.Count}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall},IVR: {ivr}");
+                                if (ivrConnections.Count == 0 && RingingList.TryAdd(ivr + ":" + ac.DN.Number, ac.CallID.ToString()))
                                 {
-                                    bargeBeforeTime = DateTime.Now;
-                                    Applog.WriteWarning($"BarginBefore insert else BarginBeforeTime: {bargeBeforeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}");
+                                    bargeTime = DateTime.Now;
+                                    Applog.WriteWarning($"BarginBefore insert else BarginBeforeTime: {bargeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}");
                                     bool bargeStatus = await Task.Run(() => rsClient.BargeInCall(ivr, ac.DN.Number));
-                                    bargeBeforeTime = DateTime.Now;
-                                    Applog.WriteWarning($"Barginafter insert else BarginafterTime: {bargeBeforeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}, BargeInCallStatus: {bargeStatus}");
+                                    bargeTime = DateTime.Now;
+                                    Applog.WriteWarning($"Barginafter insert else BarginafterTime: {bargeTime.ToString()}, con.HistoryIDOfTheCall: {ac.HistoryIDOfTheCall}, con.DN.Number: {ac.DN.Number}, BargeInCallStatus: {bargeStatus}");
                                     new Task(() => { DropCallThread(ivr, ac.DN.Number, queueNumber); }).Start();
                                 }
                             }
