@@ -22,15 +22,13 @@ namespace _3CXAgentGreeting.Shared
 		/// </summary>
 		public static string ConnectionString => ConfigurationManager.ConnectionStrings["AgentGreetingConnectionString"].ToString();
 
-        static FenriTia.Logging.FenriTiaLogger AppLog => app.Logger;
-
         public static bool Debug
 		{
 			get
 			{
                 // Unlike the relay settings, a missing "Debug" key throws here, because ToString
                 // is called on null.
-                return FenriTia.Common.Utils.SharedUtils.ParseBoolean(ConfigurationManager.AppSettings["Debug"].ToString());
+                return SharedUtils.ParseBoolean(ConfigurationManager.AppSettings["Debug"].ToString());
             }
 		}
 
@@ -86,11 +84,6 @@ namespace _3CXAgentGreeting.Shared
 					{
                         returnvalue = ConfigurationManager.AppSettings["RelayServicesDnsName"];
 					}
-					else
-					{
-			            // When the key is missing, the DNS name stays empty.
-			            returnvalue = string.Empty;
-                    }
                 }
 				catch (Exception ex) { }
                 return returnvalue;
@@ -108,11 +101,6 @@ namespace _3CXAgentGreeting.Shared
 					{
                         returnvalue = ConfigurationManager.AppSettings["RelayServicesProtocol"];
 					}
-					else
-					{
-						// When the key is missing, the protocol stays empty.
-						returnvalue = string.Empty;
-					}
                 }
 				catch (Exception ex) { }
 				return returnvalue;
@@ -129,11 +117,6 @@ namespace _3CXAgentGreeting.Shared
 					if (ConfigurationManager.AppSettings.AllKeys.Any(k => k == "ApiVersion"))
 					{
 						returnvalue = ConfigurationManager.AppSettings["ApiVersion"];
-					}
-					else
-					{
-						// When the key is missing, the API version stays empty.
-						returnvalue = string.Empty;
 					}
                 }
 				catch (Exception ex) { }
@@ -160,7 +143,7 @@ namespace _3CXAgentGreeting.Shared
                     return myConnection.GetLanvoLixApplicationSetting(SettingID);
                 }
             }
-            catch (System.Exception ex) { AppLog.WriteError(ex); }
+            catch (System.Exception ex) { Applog.WriteError(ex); }
             return returnvalue;
         }
 
@@ -176,9 +159,8 @@ namespace _3CXAgentGreeting.Shared
                 {
                     myConnection.UpdateLanvoLixApplicationSetting(SettingID, SettingValue);
                 }
-                return;
             }
-            catch (System.Exception ex) { AppLog.WriteError(ex); }
+            catch (System.Exception ex) { Applog.WriteError(ex); }
         }
 
         /// <summary>
@@ -212,7 +194,7 @@ namespace _3CXAgentGreeting.Shared
         {
             get
             {
-                return ConfigurationManager.ConnectionStrings[ProjectConstants.CONNECTIONSTRING].ConnectionString.ToString();
+                return ConfigurationManager.ConnectionStrings[ProjectConstants.CONNECTIONSTRING].ConnectionString;
             }
         }
 
