@@ -8,7 +8,7 @@ if (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null; then exit 0; fi
 mkdir -p "$root/run/sql"
 dotnet build -v q -nologo "$root/stubs/SqlServer/SqlServer.csproj" > "$root/run/sql-build.log"
 nohup dotnet "$root/stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll" --port $port --data "$root/run/sql" \
-  --catalog "3CX Agent Greeting=$root/002_3CXAgentGreetingShared/Database/AgentGreeting.sql" \
+  --catalog "3CX Agent Greeting=$root/3CXAgentGreeting.Shared/Database/AgentGreeting.sql" \
   --catalog "3CX Recording Beep=$root/007_BargeInData/Database/RecordingBeep.sql" \
   > "$root/run/sql.log" 2>&1 &
 echo $! > "$root/run/sql.pid"
