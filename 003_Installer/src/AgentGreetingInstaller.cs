@@ -162,7 +162,7 @@ namespace Installer
 
                 if (File.Exists(workingDirectory + "\\LanvoLix-AgentGreeting-Settings.txt"))
                 {
-                    string lines = File.ReadAllText(workingDirectory + "\\LanvoLix-AgentGreeting-Settings.txt");
+                    string settingsText = File.ReadAllText(workingDirectory + "\\LanvoLix-AgentGreeting-Settings.txt");
 
                     // A connection string that already names the catalog is used as it is. Any
                     // other one gets ";Initial Catalog=3CX Agent Greeting" appended, so the
@@ -172,20 +172,20 @@ namespace Installer
                         // Each Replace works only when the file still holds the exact default
                         // text. Once the file has been rewritten by an earlier run, the
                         // placeholders are gone and these substitutions do nothing.
-                        lines = lines.Replace("ConnectionString,Data Source=(local)\\SQLExpress;Initial Catalog=3CX Agent Greeting;Integrated Security=True", "ConnectionString," + connString);
+                        settingsText = settingsText.Replace("ConnectionString,Data Source=(local)\\SQLExpress;Initial Catalog=3CX Agent Greeting;Integrated Security=True", "ConnectionString," + connString);
                     }
                     else
                     {
-                        lines = lines.Replace("ConnectionString,Data Source=(local)\\SQLExpress;Initial Catalog=3CX Agent Greeting;Integrated Security=True", "ConnectionString," + connString + ";Initial Catalog=3CX Agent Greeting");
+                        settingsText = settingsText.Replace("ConnectionString,Data Source=(local)\\SQLExpress;Initial Catalog=3CX Agent Greeting;Integrated Security=True", "ConnectionString," + connString + ";Initial Catalog=3CX Agent Greeting");
                     }
 
-                    lines = lines.Replace("WorkingDir,Default", "WorkingDir," + destpath);
-                    lines = lines.Replace("RelayHost,localhost", "RelayHost," + relayHost);
-                    lines = lines.Replace("RelayPort,8800", "RelayPort," + relayPort);
+                    settingsText = settingsText.Replace("WorkingDir,Default", "WorkingDir," + destpath);
+                    settingsText = settingsText.Replace("RelayHost,localhost", "RelayHost," + relayHost);
+                    settingsText = settingsText.Replace("RelayPort,8800", "RelayPort," + relayPort);
 
                     // The settings file is overwritten in the working directory before it is
                     // uploaded, so the local copy keeps the substituted values.
-                    File.WriteAllText(workingDirectory + "\\LanvoLix-AgentGreeting-Settings.txt", lines);
+                    File.WriteAllText(workingDirectory + "\\LanvoLix-AgentGreeting-Settings.txt", settingsText);
 
                     // The result of this settings upload is overwritten by the package upload that
                     // follows. A failed settings upload does not stop the publish.
@@ -216,13 +216,13 @@ namespace Installer
 
                             if (operatingSystem != "WINDOWS")
                             {
-                                var res = Task.Run(() => rsClient.SetLinuxFolderPermissions(promptPath, "-R 775 *")).Result;
+                                Task.Run(() => rsClient.SetLinuxFolderPermissions(promptPath, "-R 775 *")).Wait();
                             }
 
 
                             if (operatingSystem != "WINDOWS")
                             {
-                                var res = Task.Run(() => rsClient.SetLinuxFolderPermissions(destpath + "AgentGreeting", "-R 775 *")).Result;
+                                Task.Run(() => rsClient.SetLinuxFolderPermissions(destpath + "AgentGreeting", "-R 775 *")).Wait();
                             }
 
                             //upload files
