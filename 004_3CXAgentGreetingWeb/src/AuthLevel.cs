@@ -20,7 +20,7 @@ public class AuthLevel
     }
     public static int Level()
     {
-        int level = 0;
+        int level = NotLoggedIn;
 
         try
         {
@@ -35,7 +35,7 @@ public class AuthLevel
                     manager = Task.Run(()=> { return Global.rsClient.GetMyGroups(LoginExt, true, 1); }).Result.Any();
                     isAManager = manager;
                 }
-                level = manager ? 2 : 1;
+                level = manager ? Manager : User;
             }
         }
         catch (Exception ex)

@@ -49,12 +49,12 @@ namespace VersionUpdater
         /// </summary>
         private bool _needsUpdate;
 
-        #region Orentation
+        #region Orientation
         /// <summary>
-        /// Used to pass along the orentation of the Updater User Control
+        /// Used to pass along the orientation of the Updater User Control
         /// </summary>
-        public enum Orentation { Horizontal, Vertical };
-        private Orentation _displayOrentation;
+        public enum Orientation { Horizontal, Vertical };
+        private Orientation _displayOrientation;
         #endregion
         #endregion
 
@@ -72,9 +72,9 @@ namespace VersionUpdater
                     installedVer = GetInstalledVersionNumber();
                     latestVer = System.Threading.Tasks.Task.Run(() => GetLatestVersionNumber()).Result;
 
-                    // Set the user control display characteristics based on the DisplayOrentation property.
+                    // Set the user control display characteristics based on the DisplayOrientation property.
                     // This is used to allow for horizontal or vertical placement of the updater on the calling web page
-                    if (DisplayOrentation == Orentation.Horizontal)
+                    if (DisplayOrientation == Orientation.Horizontal)
                     {
                         horizontalTable.Visible = true;
                         verticalTable.Visible = false;
@@ -135,10 +135,10 @@ namespace VersionUpdater
             set { _needsUpdate = value; }
         }
 
-        public Orentation DisplayOrentation
+        public Orientation DisplayOrientation
         {
-            get { return _displayOrentation; }
-            set { _displayOrentation = value; }
+            get { return _displayOrientation; }
+            set { _displayOrientation = value; }
         }
         #endregion
 
@@ -211,7 +211,7 @@ namespace VersionUpdater
             string result = string.Empty;
             try
             {
-                using (var wb = new WebClient())
+                using (var webClient = new WebClient())
                 {
                     // Fix a problem where the server wasn't using the latest TLS version
                     if (!ServicePointManager.SecurityProtocol.HasFlag(SecurityProtocolType.Tls12))
@@ -219,8 +219,8 @@ namespace VersionUpdater
                         ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12;
                     }
 
-                    string homeURL = wb.DownloadString("https://updates.example/Downloads/Updater/ProductVersions.json");
-                    List<UpdaterProductVersions> list = JsonConvert.DeserializeObject<List<UpdaterProductVersions>>(homeURL);
+                    string versionsJson = webClient.DownloadString("https://updates.example/Downloads/Updater/ProductVersions.json");
+                    List<UpdaterProductVersions> list = JsonConvert.DeserializeObject<List<UpdaterProductVersions>>(versionsJson);
                     downloadLink = list.Where(a => a.ProductCode == ProdCode).ToList();
                     
                     if (downloadLink.Count() > 0)

@@ -26,13 +26,13 @@ namespace _3CXAgentGreetingWeb
         /// Holds the result of the last relay delete call; it is a field only so the two delete
         /// branches can share it, and it is read in the same request.
         /// </summary>
-        private bool audioFolder;
+        private bool fileDeleted;
 
         protected void Page_Load(object sender, EventArgs e)
         {
             CommonGridColors.CommonGridColor(gvAudioFiles);
             // Every request, postbacks too, is checked; the redirect ends it, so no handler runs.
-            if (AuthLevel.Level() == 0)
+            if (AuthLevel.Level() == AuthLevel.NotLoggedIn)
             {
                 Response.Redirect("~/Login.aspx", true);
             }
@@ -102,17 +102,17 @@ namespace _3CXAgentGreetingWeb
                                 // The relay call is run on a pool thread and then blocked on with
                                 // .Result, so the click handler stays synchronous; a fault inside
                                 // it surfaces as an AggregateException caught below.
-                                audioFolder = Task.Run(() => Global.rsClient.DeleteTempAudioFileInCFDFolder(filename, "agentgreeting")).Result;
+                                fileDeleted = Task.Run(() => Global.rsClient.DeleteTempAudioFileInCFDFolder(filename, "agentgreeting")).Result;
                             }
                             else
                             {
-                                audioFolder = relayClient.DeleteTempAudioFileInCFDFolder(filename, "AutoVoicemail");
+                                fileDeleted = relayClient.DeleteTempAudioFileInCFDFolder(filename, "AutoVoicemail");
                             }
                             
                             // The database row is removed only after the relay reports the file
                             // gone, so a failed remote delete leaves the entry listed and the user
                             // can retry.
-                            if (audioFolder)
+                            if (fileDeleted)
                             {
                                 // The extension is part of the filter, so a user can only remove
                                 // rows under their own login extension.
@@ -318,10 +318,10 @@ namespace _3CXAgentGreetingWeb
 
                     Thread.Sleep(1000);
 
-                    AudioUtils au = new AudioUtils();
+                    AudioUtils audioUtils = new AudioUtils();
                     // The encoder receives 128 and 10 as its last two arguments; their meaning is
                     // defined by AudioUtils.
-                    au.WaveToMP3(wav, mp3, 128, 10);
+                    audioUtils.WaveToMP3(wav, mp3, 128, 10);
 
                     Thread.Sleep(1000);
 
@@ -377,7 +377,7 @@ namespace _3CXAgentGreetingWeb
         /// </summary>
         private int CreateVoicemail(string extension, string fileName)
         {
-            int ivrId = 0;
+            int voicemailId = 0;
             try
             {
                 string sql = "INSERT INTO AgentAudio ([Extension], [FileName]) OUTPUT INSERTED.Id VALUES (@Extension, @FileName)";
@@ -393,7 +393,7 @@ namespace _3CXAgentGreetingWeb
                         object result = command.ExecuteScalar();
                         if (result != null)
                         {
-                            ivrId = Convert.ToInt32(result);
+                            voicemailId = Convert.ToInt32(result);
                         }
                     }
                 }
@@ -404,7 +404,7 @@ namespace _3CXAgentGreetingWeb
 
                 AppLog.WriteError("Method: CreateCallLog, ERROR: " + ex.Message);
             }
-            return ivrId;
+            return voicemailId;
         }
         /// <summary>
         /// Renames a recording's display name; the session extension in the WHERE clause keeps the
@@ -453,7 +453,7 @@ namespace _3CXAgentGreetingWeb
         /// </summary>
         private int GetVoicemailId(string extension, string FileName)
         {
-            int ivrId = 0;
+            int voicemailId = 0;
             try
             {
                 string sql = "SELECT Id FROM AgentAudio WHERE Extension = @Extension AND FileName = @FileName";
@@ -469,7 +469,7 @@ namespace _3CXAgentGreetingWeb
                         object result = command.ExecuteScalar();
                         if (result != null)
                         {
-                            ivrId = Convert.ToInt32(result);
+                            voicemailId = Convert.ToInt32(result);
                         }
                     }
                 }
@@ -480,7 +480,7 @@ namespace _3CXAgentGreetingWeb
 
                 AppLog.WriteError(ex.Message);
             }
-            return ivrId;
+            return voicemailId;
         }
         /// <summary>
         /// Registers a pending recording for an extension. An empty callID is stored as NULL, not
@@ -630,13 +630,12 @@ namespace _3CXAgentGreetingWeb
                 DialogShow("The recording could not be saved. Please try again.", "Error", "Error.png", 350);
                 return;
             }
-            var _autoVoiceMailId = autoVoiceMailId.ToString();
             LoadAudioList(extension);
             // Order matters: old pending entries are cleared before the new row id is added, so
             // the incoming call records into this new row. The ActiveCalls FileName column holds
             // the row id, not the display name.
             DeleteFromActiveCalls(extension);
-            AddToActiveCalls(extension, _autoVoiceMailId, String.Empty);
+            AddToActiveCalls(extension, autoVoiceMailId.ToString(), String.Empty);
             if(MySettings.UseCoreRelay)
             {
                 List<string> cfdNames = Task.Run(() => Global.rsClient.GetAllCFDs()).Result;
@@ -672,28 +671,23 @@ namespace _3CXAgentGreetingWeb
                     DialogShow("The recording could not be saved. Please try again.", "Error", "Error.png", 350);
                     return;
                 }
-                string ainfileName = Session["LoginExt"].ToString() + "_" + audioFileId.ToString();
+                string audioFileName = Session["LoginExt"].ToString() + "_" + audioFileId.ToString();
                 string path = HttpContext.Current.Server.MapPath("Uploads\\" + Path.GetFileNameWithoutExtension(e.UploadedFile.FileName) + ".wav");
                 // The local file is renamed to "<extension>_<row id>.wav", the same name form used
                 // for delete and play. If the name is already taken the rename throws, and the
                 // exception is logged and shown.
-                Microsoft.VisualBasic.FileIO.FileSystem.RenameFile(path, ainfileName + ".wav");
+                Microsoft.VisualBasic.FileIO.FileSystem.RenameFile(path, audioFileName + ".wav");
                
                 if (MySettings.UseCoreRelay)
                 {
-                    List<RelayServices.Data.TcxClones.Queue> _cfdList = Global.CFD_List_Linux;
                     List<string> cfdNames =  Task.Run(() => Global.rsClient.GetAllCFDs()).Result;
-                    String filePath = Path.GetFileNameWithoutExtension("~/Uploads/"+ ainfileName);
-                    
-                    // The earlier filePath value is replaced here; only this mapped path of the
-                    // renamed file is used.
-                    filePath = MapPath(string.Format("Uploads/{0}", ainfileName + ".wav"));
-                    string destincationfile = Path.GetFileName(filePath);
+                    String filePath = MapPath(string.Format("Uploads/{0}", audioFileName + ".wav"));
+                    string destinationFile = Path.GetFileName(filePath);
                     for (int i = 0; i <= cfdNames.Count-1; i++)
                     {
                         if (cfdNames[i] == "AgentGreeting")
                         {
-                             string destincationPath = Task.Run(() => Global.rsClient.GetPromptsPath()).Result;
+                             string destinationPath = Task.Run(() => Global.rsClient.GetPromptsPath()).Result;
                             var serverOS = Task.Run(() => Global.rsClient.GetServerOperatingSystem()).Result;
                             
                             bool fileUpload;
@@ -701,20 +695,20 @@ namespace _3CXAgentGreetingWeb
                             {
                                 // The prompts path must already end with a separator, since
                                 // "Callflows" is appended directly.
-                                destincationPath = destincationPath + @"Callflows\agentgreeting\" + destincationfile;
-                                fileUpload = Task.Run(() => Global.rsClient.UploadFile(filePath, destincationPath, true, true)).Result;
+                                destinationPath = destinationPath + @"Callflows\agentgreeting\" + destinationFile;
+                                fileUpload = Task.Run(() => Global.rsClient.UploadFile(filePath, destinationPath, true, true)).Result;
                             }
                             else
                             {
-                                destincationPath = destincationPath + @"Callflows/agentgreeting/" + destincationfile;
-                                fileUpload = Task.Run(() => Global.rsClient.UploadFile(filePath, destincationPath, true, true)).Result;
+                                destinationPath = destinationPath + @"Callflows/agentgreeting/" + destinationFile;
+                                fileUpload = Task.Run(() => Global.rsClient.UploadFile(filePath, destinationPath, true, true)).Result;
                             }
                             // On a failed upload the database row stays in place and the local
                             // file is kept.
                             if (!fileUpload)
                             {
-                                DialogShow("Could not upload audio file " + destincationfile, "WARNING", "Error.png", 350);
-                                AppLog.WriteError("Could not upload audio file "+ destincationfile);
+                                DialogShow("Could not upload audio file " + destinationFile, "WARNING", "Error.png", 350);
+                                AppLog.WriteError("Could not upload audio file "+ destinationFile);
                                 return;
                             }
                             // The local copy is deleted only after a successful upload; with the

@@ -23,7 +23,7 @@ namespace _3CXAgentGreetingWeb
 
         public static RelayServices.Shared.Client rsClient { get; set; }
 
-        public static List<Queue> CFD_List_Linux;
+        public static List<Queue> Queues;
 
         public static string DestinationPath;
         public static string OperatingSystem;
@@ -34,7 +34,7 @@ namespace _3CXAgentGreetingWeb
         protected void Application_Start()
         {
             rsClient = new RelayServices.Shared.Client(MySettings.RelayServicesProtocol, MySettings.RelayServicesDnsName, Convert.ToInt32(MySettings.RelayServicesPort), MySettings.ApiVersion);
-            CFD_List_Linux = Task.Run(async () => await rsClient.GetQueues(1)).Result;
+            Queues = Task.Run(async () => await rsClient.GetQueues(1)).Result;
             PromptsPath = Task.Run(async () => await rsClient.GetPromptsPath()).Result;
             OperatingSystem = Task.Run(async () => await rsClient.GetServerOperatingSystem()).Result;
 

@@ -42,7 +42,7 @@ namespace _3CXAgentGreetingWeb
                 {
                     Session["LoginExt"] = string.Empty;
                     Session["LoginName"] = string.Empty;
-                    Session["AuthLevel"] = 0;
+                    Session["AuthLevel"] = AuthLevel.NotLoggedIn;
                     if (userinfo != null && pwdinfo != null && chkinfo != null)
                     {
                         if (!(Session["LoggedOut"] is true))
@@ -101,7 +101,7 @@ namespace _3CXAgentGreetingWeb
 
                 Session["LoginExt"] = string.Empty;
                 Session["LoginName"] = string.Empty;
-                Session["AuthLevel"] = 0;
+                Session["AuthLevel"] = AuthLevel.NotLoggedIn;
                 bool nativeextencountered = false;
                 if (LoginDialog.tbExtensionText.Length > 0 && LoginDialog.tbPasswordText.Length > 0)
                 {
@@ -143,7 +143,7 @@ namespace _3CXAgentGreetingWeb
                         Session["LoginName"] = nativeext;
                         int iAuth = AuthLevel.Level();
                         Session["AuthLevel"] = iAuth;
-                        if (iAuth == 0)
+                        if (iAuth == AuthLevel.NotLoggedIn)
                         {
                             LoginDialog.lblErrorText = "Login failed";
                             nativeextencountered = false;
@@ -185,40 +185,40 @@ namespace _3CXAgentGreetingWeb
 
         public string Login3CX(string ext, string password)
         {
-            var D3cxFullName = string.Empty;
+            var fullName = string.Empty;
             try
             {
                 if (MySettings.UseCoreRelay)
                 {
-                    var extStuff = System.Threading.Tasks.Task.Run(async () => await Global.rsClient.GetExtensionByNumber(ext)).Result;
+                    var extension = System.Threading.Tasks.Task.Run(async () => await Global.rsClient.GetExtensionByNumber(ext)).Result;
 
-                    if (extStuff == null)
+                    if (extension == null)
                     {
-                        D3cxFullName = "ExtensionNotFound";
+                        fullName = "ExtensionNotFound";
                         Global.AppLog.WriteError("ExtensionNotFound");
-                        return D3cxFullName;
+                        return fullName;
                     }
 
-                    bool nativeencountered = extStuff.VMPIN == password;
-                    if (!nativeencountered)
+                    bool pinMatches = extension.VMPIN == password;
+                    if (!pinMatches)
                     {
-                        D3cxFullName = string.Empty;
-                        return D3cxFullName;
+                        fullName = string.Empty;
+                        return fullName;
                     }
 
-                    D3cxFullName = $"{ extStuff.FirstName} { extStuff.LastName}";
-                    if (string.IsNullOrWhiteSpace(D3cxFullName))
+                    fullName = $"{ extension.FirstName} { extension.LastName}";
+                    if (string.IsNullOrWhiteSpace(fullName))
                     {
-                        D3cxFullName = "[No Name Configured]";
+                        fullName = "[No Name Configured]";
                     }
                 }
             }
             catch (Exception x)
             {
-                D3cxFullName = "Error";
+                fullName = "Error";
                 Global.AppLog.WriteError(x, "");
             }
-            return D3cxFullName.Trim();
+            return fullName.Trim();
         }
     }
 }

@@ -56,8 +56,7 @@ namespace _3CXAgentGreetingWeb
             var list = new List<string>();
             try
             {
-                string sql;
-                sql = "SELECT FileName FROM AgentAudio WHERE [Status] IS Not NULL and [Extension] = @Extension or [Extension] = 'Default' and [Status] = @Status ";
+                string sql = "SELECT FileName FROM AgentAudio WHERE [Status] IS Not NULL and [Extension] = @Extension or [Extension] = 'Default' and [Status] = @Status ";
                 using (SqlConnection sqlconn = new SqlConnection(ConfigurationManager.ConnectionStrings
                     ["AgentGreetingConnectionString"].ConnectionString))
                 {

@@ -26,7 +26,7 @@ namespace _3CXAgentGreetingWeb
         protected void Page_Load(object sender, EventArgs e)
         {
             // Every request, postbacks too, is checked; the redirect ends it, so no handler runs.
-            if (AuthLevel.Level() == 0)
+            if (AuthLevel.Level() == AuthLevel.NotLoggedIn)
             {
                 Response.Redirect("~/Login.aspx", true);
             }
@@ -78,13 +78,13 @@ namespace _3CXAgentGreetingWeb
             string strduration = "60";
             string active = Convert.ToString(e.Command.Parameters[5].Value);
 
-            Getfilename(fileName, strextension);
+            CopyRecordingToPrompt(fileName, strextension);
 
-            IVR ivr_List = Task.Run(() => Global.rsClient.GetIVR(ivr)).Result;
+            IVR ivrDetails = Task.Run(() => Global.rsClient.GetIVR(ivr)).Result;
 
-            if (ivr_List != null)
+            if (ivrDetails != null)
             {
-                if (ivr_List.Number != null && ivr_List.Number != "")
+                if (ivrDetails.Number != null && ivrDetails.Number != "")
                 {
                     DialogShow("IVR already existed in 3CX Management Console, Please Choose another IVR Number", "WARNING", "Exclaim.png", 350);
                     e.Cancel = true;
@@ -92,15 +92,15 @@ namespace _3CXAgentGreetingWeb
                 }
             }
 
-            int callForwardStatus = CheckQueeuNumberOrIvrNumber(queue, ivr);
-            if (callForwardStatus <= 0)
+            int existingRows = CheckQueueNumberOrIvrNumber(queue, ivr);
+            if (existingRows <= 0)
             {
 
-                ivr_List = Task.Run(() => Global.rsClient.CreateIVR(ivr, ivr, fileName + "_" + strextension + ".wav", "", strduration, strduration)).Result;
-                if (!(string.IsNullOrEmpty(ivr_List.PromptFilename)))
+                ivrDetails = Task.Run(() => Global.rsClient.CreateIVR(ivr, ivr, fileName + "_" + strextension + ".wav", "", strduration, strduration)).Result;
+                if (!(string.IsNullOrEmpty(ivrDetails.PromptFilename)))
                 {
 
-                    duration = Convert.ToInt32(TimeSpan.Parse(Task.Run(() => Global.rsClient.FileWavDuration(MySettings.PromptPath + ivr_List.PromptFilename)).Result).TotalMilliseconds);
+                    duration = Convert.ToInt32(TimeSpan.Parse(Task.Run(() => Global.rsClient.FileWavDuration(MySettings.PromptPath + ivrDetails.PromptFilename)).Result).TotalMilliseconds);
                 }
                 else
                 {
@@ -120,7 +120,7 @@ namespace _3CXAgentGreetingWeb
 
 
 
-        private int CheckQueeuNumberOrIvrNumber(string queue, string ivr)
+        private int CheckQueueNumberOrIvrNumber(string queue, string ivr)
         {
 
             int count = 0;
@@ -265,14 +265,14 @@ namespace _3CXAgentGreetingWeb
 
 
 
-        private void Getfilename(string filename, string strextension)
+        private void CopyRecordingToPrompt(string filename, string strextension)
         {
 
             try
             {
                 if (!IsPlainFileName(filename + "_" + strextension + ".wav"))
                 {
-                    AppLog.WriteError("Getfilename : invalid file name " + filename + "_" + strextension);
+                    AppLog.WriteError("CopyRecordingToPrompt : invalid file name " + filename + "_" + strextension);
                     return;
                 }
                 using SqlConnection _conn = new SqlConnection(MySettings.ConnectionString);
@@ -292,7 +292,6 @@ namespace _3CXAgentGreetingWeb
                 }
 
                 string sourcePath = String.Empty;
-                sourcePath = string.Empty;
                 foreach (FileInfo f in new DirectoryInfo(@tempPath).GetFiles(string.Format("{0}_*", strextension)))
                 {
                     try
@@ -307,12 +306,12 @@ namespace _3CXAgentGreetingWeb
                 var result = Task.Run(() => Global.rsClient.FileDownload(sourcePath, tempPath + Global.PathType + strextension + "_" + Id.ToString() + ".wav", "audio/wav")).Result;
                 if (result)
                 {
-                    bool result1 = Task.Run(() => Global.rsClient.UploadFile(tempPath + "/" + strextension + "_" + Id.ToString() + ".wav", Global.PromptsPath + filename + "_" + strextension + ".wav", true, true)).Result;
+                    Task.Run(() => Global.rsClient.UploadFile(tempPath + "/" + strextension + "_" + Id.ToString() + ".wav", Global.PromptsPath + filename + "_" + strextension + ".wav", true, true)).Wait();
                 }
             }
             catch (Exception ex)
             {
-                AppLog.WriteError("Getfilename :" + ex.Message);
+                AppLog.WriteError("CopyRecordingToPrompt :" + ex.Message);
             }
         }
 
@@ -334,7 +333,7 @@ namespace _3CXAgentGreetingWeb
             string ivr = e.Command.Parameters[3].Value.ToString();
             string strduration = "60";
             string active = e.Command.Parameters[5].Value.ToString();
-            Getfilename(fileName, strextension); ;
+            CopyRecordingToPrompt(fileName, strextension);
             int count = CheckIvrNumber(ivr);
             if (count > 0)
             {
@@ -345,12 +344,11 @@ namespace _3CXAgentGreetingWeb
 
                     Task.Run(() => Global.rsClient.DeleteIVR(ivr)).Wait();
                     Thread.Sleep(3000);
-                    IVR ivr_List;
-                    ivr_List = Task.Run(() => Global.rsClient.CreateIVR(ivr, ivr, fileName + "_" + strextension + ".wav", "", strduration, strduration)).Result;
-                    if (!(string.IsNullOrEmpty(ivr_List.PromptFilename)))
+                    IVR ivrDetails = Task.Run(() => Global.rsClient.CreateIVR(ivr, ivr, fileName + "_" + strextension + ".wav", "", strduration, strduration)).Result;
+                    if (!(string.IsNullOrEmpty(ivrDetails.PromptFilename)))
                     {
 
-                        duration = Convert.ToInt32(TimeSpan.Parse(Task.Run(() => Global.rsClient.FileWavDuration(MySettings.PromptPath + ivr_List.PromptFilename)).Result).TotalMilliseconds);
+                        duration = Convert.ToInt32(TimeSpan.Parse(Task.Run(() => Global.rsClient.FileWavDuration(MySettings.PromptPath + ivrDetails.PromptFilename)).Result).TotalMilliseconds);
                     }
                     else
                     {
@@ -370,15 +368,15 @@ namespace _3CXAgentGreetingWeb
             else
             {
 
-                IVR ivr_List2 = Task.Run(() => Global.rsClient.GetIVR(ivr)).Result;
+                IVR ivrDetails = Task.Run(() => Global.rsClient.GetIVR(ivr)).Result;
 
-                if (ivr_List2 != null && ivr_List2.Number != null && ivr_List2.Number != "")
+                if (ivrDetails != null && ivrDetails.Number != null && ivrDetails.Number != "")
                 {
                     DialogShow("IVR already existed in 3CX Management Console, Please Choose another one", "WARNING", "Exclaim.png", 350);
                     e.Cancel = true;
                     return;
                 }
-                ivr_List2 = Task.Run(() => Global.rsClient.CreateIVR(ivr, ivr, fileName + "_" + strextension + ".wav", "", strduration, strduration)).Result;
+                Task.Run(() => Global.rsClient.CreateIVR(ivr, ivr, fileName + "_" + strextension + ".wav", "", strduration, strduration)).Wait();
                 DialogShow("Update Completed Successfully", "Info", "info.png", 350);
             }
 
@@ -512,36 +510,32 @@ namespace _3CXAgentGreetingWeb
 
         protected void grid_CustomButtonCallback(object sender, ASPxGridViewCustomButtonCallbackEventArgs e)
         {
-            object cellInfo3 = (sender as ASPxGridView).GetRowValues(e.VisibleIndex, new string[] { "Queue" });
-            object cellInfo = (sender as ASPxGridView).GetRowValues(e.VisibleIndex, new string[] { "Filename" });
-            object cellInfo2 = (sender as ASPxGridView).GetRowValues(e.VisibleIndex, new string[] { "IVR" });
-            object cellInfo4 = (sender as ASPxGridView).GetRowValues(e.VisibleIndex, new string[] { "Duration" });
-            object cellInfo5 = (sender as ASPxGridView).GetRowValues(e.VisibleIndex, new string[] { "Active" });
-            object cellInfo6 = (sender as ASPxGridView).GetRowValues(e.VisibleIndex, new string[] { "Id" });
-            object cellInfo7 = (sender as ASPxGridView).GetRowValues(e.VisibleIndex, new string[] { "Extension" });
+            object queue = (sender as ASPxGridView).GetRowValues(e.VisibleIndex, new string[] { "Queue" });
+            object fileName = (sender as ASPxGridView).GetRowValues(e.VisibleIndex, new string[] { "Filename" });
+            object extension = (sender as ASPxGridView).GetRowValues(e.VisibleIndex, new string[] { "Extension" });
             if ((e.ButtonID == "btnPlay"))
             {
 
-                Play(Convert.ToString(cellInfo));
+                Play(Convert.ToString(fileName));
 
             }
 
             if ((e.ButtonID == "btnRecord"))
             {
 
-                RecordAudioFile(Convert.ToString(cellInfo), Convert.ToString(cellInfo3), Convert.ToString(cellInfo7));
+                RecordAudioFile(Convert.ToString(fileName), Convert.ToString(queue), Convert.ToString(extension));
 
             }
 
             if ((e.ButtonID == "btnDelete"))
             {
-                if (Convert.ToString(cellInfo) == "Empty")
+                if (Convert.ToString(fileName) == "Empty")
                 {
                     DialogShow("Error: Cannot delete the Empty.wav .", "WARNING", "Exclaim.png", 350);
                     return;
                 }
-                AgentSettingsIdBasedOnFileName(Convert.ToString(cellInfo), Convert.ToString(cellInfo7));
-                DeleteAudioFile(Convert.ToString(cellInfo), Convert.ToString(cellInfo3), Convert.ToString(cellInfo7));
+                AgentSettingsIdBasedOnFileName(Convert.ToString(fileName), Convert.ToString(extension));
+                DeleteAudioFile(Convert.ToString(fileName), Convert.ToString(queue), Convert.ToString(extension));
             }
         }
 
@@ -580,8 +574,8 @@ namespace _3CXAgentGreetingWeb
             }
 
 
-            int callForwardStatus = CheckQueeuNumberOrIvrNumber(e.NewValues["Queue"].ToString(), e.NewValues["IVR"].ToString());
-            if (callForwardStatus > 0)
+            int existingRows = CheckQueueNumberOrIvrNumber(e.NewValues["Queue"].ToString(), e.NewValues["IVR"].ToString());
+            if (existingRows > 0)
             {
                 e.Cancel = true;
                 DialogShow("Error: 'IVR' or Queue' already existed.", "WARNING", "Exclaim.png", 350);
@@ -858,10 +852,10 @@ namespace _3CXAgentGreetingWeb
 
             if (MySettings.UseCoreRelay)
             {
-                List<string> objcallflows = Task.Run(() => Global.rsClient.GetAllCFDs()).Result;
-                for (int i = 0; i <= objcallflows.Count - 1; i++)
+                List<string> callFlows = Task.Run(() => Global.rsClient.GetAllCFDs()).Result;
+                for (int i = 0; i <= callFlows.Count - 1; i++)
                 {
-                    if (objcallflows[i] == "AgentGreeting")
+                    if (callFlows[i] == "AgentGreeting")
                     {
                         Global.rsClient.MakeCall(extension, "AgentGreeting");
                         break;
@@ -896,8 +890,7 @@ namespace _3CXAgentGreetingWeb
 
                             Task.Run(() => Global.rsClient.DeleteIVR(_dataTable.Rows[i]["IVR"].ToString())).Wait();
                             Thread.Sleep(2000);
-                            IVR ivr_List;
-                            ivr_List = Task.Run(() => Global.rsClient.CreateIVR(_dataTable.Rows[i]["IVR"].ToString(), _dataTable.Rows[i]["IVR"].ToString(), "Empty.wav", "", _dataTable.Rows[i]["Duration"].ToString(), _dataTable.Rows[i]["Duration"].ToString())).Result;
+                            Task.Run(() => Global.rsClient.CreateIVR(_dataTable.Rows[i]["IVR"].ToString(), _dataTable.Rows[i]["IVR"].ToString(), "Empty.wav", "", _dataTable.Rows[i]["Duration"].ToString(), _dataTable.Rows[i]["Duration"].ToString())).Wait();
                             if (!string.IsNullOrWhiteSpace(id))
                             {
                                 id = id + "," + _dataTable.Rows[i]["Id"].ToString();
@@ -920,7 +913,7 @@ namespace _3CXAgentGreetingWeb
                             }
                             cmd.CommandText = "UPDATE  AgentSettings SET Filename='Empty',FileDuration=0 WHERE ID IN (" + string.Join(",", idParams) + ")";
                             conn.Open();
-                            int update = cmd.ExecuteNonQuery();
+                            cmd.ExecuteNonQuery();
                             conn.Close();
 
                         }
@@ -929,7 +922,7 @@ namespace _3CXAgentGreetingWeb
                         cmd.Parameters.Add("@FileName", SqlDbType.NVarChar).Value = fileName;
                         cmd.Parameters.Add("@Extension", SqlDbType.NVarChar).Value = strextension;
                         conn.Open();
-                        int delete = cmd.ExecuteNonQuery();
+                        cmd.ExecuteNonQuery();
                         conn.Close();
                     }
                 }
