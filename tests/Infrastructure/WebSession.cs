@@ -17,7 +17,7 @@ namespace Backend.Tests
         };
 
         /// <summary>Starts the site (and the stand-ins) with its README start command.</summary>
-        public static void StartSite() => StandIns.Run("004_3CXAgentGreetingWeb/start.sh");
+        public static void StartSite() => StandIns.Run("3CXAgentGreetingWeb/start.sh");
 
         public string Html { get; private set; } = "";
         public HttpResponseMessage Response { get; private set; }

@@ -88,7 +88,7 @@ namespace Backend.Tests.AgentGreetingWebTests
             string mp3 = Regex.Match(browser.Html, "src=\"Temp/(102_[0-9]+\\.mp3)\"").Groups[1].Value;
             Assert.NotEqual("", mp3);
             Assert.Contains("display:block", Regex.Match(browser.Html, "id=\"popup\"[^>]*").Value);
-            var bytes = File.ReadAllBytes(Path.Combine(StandIns.Root, "004_3CXAgentGreetingWeb", "site", "Temp", mp3));
+            var bytes = File.ReadAllBytes(Path.Combine(StandIns.Root, "3CXAgentGreetingWeb", "site", "Temp", mp3));
             Assert.True(bytes.Length > 0 && (bytes[0] == 0xFF || (bytes[0] == 'I' && bytes[1] == 'D' && bytes[2] == '3')));
         }
 
