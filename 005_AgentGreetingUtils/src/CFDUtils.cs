@@ -21,7 +21,7 @@ namespace AgentGreetingUtils
 		public static string GetFileName(string sqlConnString, string workingDir, string extension)
 		{
 
-			string BotId = string.Empty;
+			string fileName = string.Empty;
 			string query = string.Empty;
 			int id = 0;
 			try
@@ -41,9 +41,8 @@ namespace AgentGreetingUtils
 							if (obj != null)
 							{
 								id = Convert.ToInt32(obj);
-								BotId = extension + "_" + id.ToString() + ".wav";
+								fileName = extension + "_" + id.ToString() + ".wav";
 							}
-							id = Convert.ToInt32(obj);
 						}
 					}
 			}
@@ -52,7 +51,7 @@ namespace AgentGreetingUtils
         Logger(workingDir, ex.Message);
 			}
 
-			return BotId;
+			return fileName;
 		}
 
 		/// <summary>
@@ -62,7 +61,7 @@ namespace AgentGreetingUtils
 		public static string DeleteFileName(string sqlConnString, string workingDir, string extension)
 		{
 
-			string botId = string.Empty;
+			string fileName = string.Empty;
 			string query = string.Empty;
 			try
 			{
@@ -81,7 +80,7 @@ namespace AgentGreetingUtils
 			{
 				Logger(workingDir, ex.Message);
 			}
-			return botId;
+			return fileName;
 		}
 
 		/// <summary>
@@ -91,9 +90,8 @@ namespace AgentGreetingUtils
 		public static int GetID(string sqlConnString, string workingDir, string extension)
 		{
 
-			string BotId = string.Empty;
 			string query = string.Empty;
-			int Id = 0;
+			int id = 0;
 			try
 			{
 				query = "SELECT TOP(1)  Id  FROM AgentAudio WHERE [Status] IS NULL and [Extension] = @Extension order by Id desc";
@@ -105,7 +103,7 @@ namespace AgentGreetingUtils
 						connection.Open();
 						var obj = cmd.ExecuteScalar();
 						if (obj != null)
-							Id = Convert.ToInt32(obj);
+							id = Convert.ToInt32(obj);
 					}
 				}
 			}
@@ -114,7 +112,7 @@ namespace AgentGreetingUtils
 				Logger(workingDir,"GetID : "+ ex.Message);
 			}
 
-			return Id;
+			return id;
 		}
 
 		/// <summary>
@@ -123,7 +121,6 @@ namespace AgentGreetingUtils
 		/// </summary>
 		public static string UpdateAudioStatus(string sqlConnString, string workingDir, string extension)
 		{
-			string BotId = string.Empty;
 			string query = string.Empty;
 			int id = 0;
 			try
@@ -162,8 +159,7 @@ namespace AgentGreetingUtils
 			try
 			{
 				logMessage = DateTime.Now.ToString() + "\t" + logMessage + "\r\n";
-				string logPath = workingDir;
-				string logFile = Path.Combine(logPath, "ErrorLog-AgentGreeting.txt");
+				string logFile = Path.Combine(workingDir, "ErrorLog-AgentGreeting.txt");
 				StreamWriter writer = new StreamWriter(logFile, true);
 				writer.WriteLine(logMessage);
 				writer.Close();
@@ -180,20 +176,16 @@ namespace AgentGreetingUtils
     /// </summary>
     public static string readPhoneNumbers(string ani)
     {
-      string extension = string.Empty;
-      extension = File.ReadLines("/CONTACTS/CONTACTS-SETTINGS.csv").First();
+      string extension = File.ReadLines("/CONTACTS/CONTACTS-SETTINGS.csv").First();
 
       using (StreamReader reader = new StreamReader(File.OpenRead("/CONTACTS/CONTACTS.csv")))
       {
-        List<string> list = new List<string>();
-
         while (!reader.EndOfStream)
         {
           string line = reader.ReadLine();
           string[] data = line.Split(',');
 
-          list = data.ToList();
-          if (list[0] == ani)
+          if (data[0] == ani)
           {
             extension = File.ReadLines("/CONTACTS/CONTACTS-SETTINGS.csv").Last();
             break;
