@@ -104,7 +104,7 @@ namespace BargeIn.Config
             }
         }
 
-        private async void Form1_Load(object sender, EventArgs e)
+        private async void SettingsForm_Load(object sender, EventArgs e)
         {
             try
             {
@@ -129,19 +129,18 @@ namespace BargeIn.Config
                     MessageBox.Show("Invalid 3CX version.  This version of 3CX Recording Beep requires 3CX version 18.0", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                
 
-                List<Group> groupListCore = new List<Group>();
                 // Runs on the thread pool so that blocking on Result does not wait on the UI
                 // thread's synchronization context; the form still stays unresponsive until the
                 // call returns.
-                groupListCore = Task.Run(() => rsClient.GetExtensionGroups(3)).Result;
+                List<Group> groupListCore = Task.Run(() => rsClient.GetExtensionGroups(3)).Result;
                 
                 // With no groups the combo stays empty, so nothing can be selected and no settings
                 // are loaded.
                 if (groupListCore.Count > 0)
                 {
-                    foreach (Group groupname in groupListCore)
+                    foreach (Group group in groupListCore)
                     {
-                        ExtnGrpList.Properties.Items.Add(groupname.Name);
+                        ExtnGrpList.Properties.Items.Add(group.Name);
                     }
                 }
                 // The database sync fetches the group list from 3CX again and does not use the
@@ -151,7 +150,7 @@ namespace BargeIn.Config
             }
             catch (Exception ex)
             {
-                MessageBox.Show("Error: " + ex.Message.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Error: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
        
@@ -186,7 +185,7 @@ namespace BargeIn.Config
             }
             catch (Exception Ex)
             {
-                MessageBox.Show("Unable to save configuration information: " + Ex.Message.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show("Unable to save configuration information: " + Ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
             return result;
@@ -197,14 +196,14 @@ namespace BargeIn.Config
             try
             {
                 // Here the entire groups are getting added in sql when we run for the 1st time
-                List<string> TcxExtnMissing = GetMissingExtensionGroups();
+                List<string> missingGroups = GetMissingExtensionGroups();
                 // With nothing missing, no connection is opened.
-                if (TcxExtnMissing.Count != 0)
+                if (missingGroups.Count != 0)
                 {
                     using (SqlConnection con = new SqlConnection(MySettings.ConnectionString))
                     {
                         con.Open();
-                        foreach (string ExtNotIndb in TcxExtnMissing)
+                        foreach (string missingGroup in missingGroups)
                         {
                             // Only [Group Name] is written. The settings columns start empty, and
                             // ExtnGrpList_SelectedIndexChanged reads empty values as false or a
@@ -213,8 +212,7 @@ namespace BargeIn.Config
                                                         "[Group Name])" +
                                                         "VALUES (@GroupName)", con))
                             {
-                                cmdis.Parameters.Clear();
-                                cmdis.Parameters.Add("@GroupName", SqlDbType.VarChar).Value = ExtNotIndb;
+                                cmdis.Parameters.Add("@GroupName", SqlDbType.VarChar).Value = missingGroup;
                                 cmdis.ExecuteNonQuery();
                             }
                         }
@@ -224,33 +222,31 @@ namespace BargeIn.Config
             }
             catch (Exception ex)
             {
-                Applog.WriteError("Method: CreateExtensionGroups, ERROR: " + ex.Message.ToString());
+                Applog.WriteError("Method: CreateExtensionGroups, ERROR: " + ex.Message);
             }
         }
 
 
         public List<string> GetMissingExtensionGroups()
         {
-            List<string> missingExtensions = new List<string>();
+            List<string> missingGroups = new List<string>();
             try
             {
-                List<Group> ExtensionGroupsCore = new List<Group>();
-
                 // When UseCoreRelay is false, the result is an empty list and no rows are deleted.
                 if (MySettings.UseCoreRelay)
                 {
-                    ExtensionGroupsCore = Task.Run(() => rsClient.GetExtensionGroups(3)).Result;
+                    List<Group> ExtensionGroupsCore = Task.Run(() => rsClient.GetExtensionGroups(3)).Result;
 
                     // A read error goes to the catch below, so no group counts as missing.
-                    List<string> agentExtensionNumbersList = GetExtensionGroupList();
+                    List<string> storedGroupNames = GetExtensionGroupList();
 
                     // Matching is case-sensitive: "Sales" in 3CX against "sales" in the table
                     // inserts "Sales" and deletes "sales".
-                    missingExtensions = ExtensionGroupsCore.Where(groupMember => !(agentExtensionNumbersList.Contains(groupMember.Name))).Select(groupMember => groupMember.Name).ToList();
+                    missingGroups = ExtensionGroupsCore.Where(group => !(storedGroupNames.Contains(group.Name))).Select(group => group.Name).ToList();
                     // The query is deferred and only runs inside deleteOldExtensionGroups. The
                     // deletes therefore happen before CreateExtensionGroups inserts the missing
                     // groups.
-                    var extraGroups = agentExtensionNumbersList.Where(groupname => !ExtensionGroupsCore.Any(x => x.Name == groupname));
+                    var extraGroups = storedGroupNames.Where(groupname => !ExtensionGroupsCore.Any(x => x.Name == groupname));
                     // this below  function will delete the extra group in sql if it is not there in 3CX
 
                     if (extraGroups != null)
@@ -259,11 +255,11 @@ namespace BargeIn.Config
             }
             catch (Exception ex)
             {
-                // missingExtensions is assigned before the deletes run, so if a delete throws, the
+                // missingGroups is assigned before the deletes run, so if a delete throws, the
                 // inserts still go ahead with the list already built.
-                Applog.WriteError("Method: GetMissingExtensionGroups, ERROR: " + ex.Message.ToString());
+                Applog.WriteError("Method: GetMissingExtensionGroups, ERROR: " + ex.Message);
             }
-            return missingExtensions;
+            return missingGroups;
         }
 
 
@@ -276,12 +272,11 @@ namespace BargeIn.Config
             using (SqlConnection con = new SqlConnection(MySettings.ConnectionString))
             {
                 con.Open();
-                foreach (string groupna in extraGroups)
+                foreach (string groupName in extraGroups)
                 {
                     using (SqlCommand cmdis = new SqlCommand("Delete from [BargeIn] where [Group Name] = @GroupName", con))
                     {
-                        cmdis.Parameters.Clear();
-                        cmdis.Parameters.Add("@GroupName", SqlDbType.VarChar).Value = groupna;
+                        cmdis.Parameters.Add("@GroupName", SqlDbType.VarChar).Value = groupName;
                         cmdis.ExecuteNonQuery();
                     }
                 }
@@ -292,7 +287,7 @@ namespace BargeIn.Config
         public List<string> GetExtensionGroupList()
         {
             DataSet ds = new DataSet();
-            List<string> agentsList = new List<string>();
+            List<string> groupNames = new List<string>();
 
             try
             {
@@ -311,16 +306,16 @@ namespace BargeIn.Config
                             // A NULL name becomes an empty string, because Convert.ToString of
                             // DBNull returns an empty string.
                             string extensionGroupName = Convert.ToString(ds.Tables[0].Rows[i]["Group Name"]);
-                            agentsList.Add(extensionGroupName);
+                            groupNames.Add(extensionGroupName);
                         }
                     }
             }
             catch (Exception ex)
             {
-                Applog.WriteError("Method: GetExtensionGroupList, ERROR: " + ex.Message.ToString());
+                Applog.WriteError("Method: GetExtensionGroupList, ERROR: " + ex.Message);
                 throw;
             }
-            return agentsList;
+            return groupNames;
         }
 
         /// <summary>
@@ -329,15 +324,13 @@ namespace BargeIn.Config
         /// </summary>
         private void CopyConfig()
         {
-            string fullAppExeName;
-
-            fullAppExeName = Path.GetDirectoryName(Application.ExecutablePath);
+            string appFolder = Path.GetDirectoryName(Application.ExecutablePath);
 
             try
             {
                 // File.Copy without an overwrite flag throws if the target exists, so the old file
                 // is removed first.
-                File.Delete(fullAppExeName + "\\BargeIn.Service.exe.config");
+                File.Delete(appFolder + "\\BargeIn.Service.exe.config");
             }
             catch (Exception)
             { }
@@ -345,7 +338,7 @@ namespace BargeIn.Config
             // service file is left absent and SaveConfig still returns true.
             try
             {
-                File.Copy(fullAppExeName + "\\BargeIn.Config.exe.config", fullAppExeName + "\\BargeIn.Service.exe.config");
+                File.Copy(appFolder + "\\BargeIn.Config.exe.config", appFolder + "\\BargeIn.Service.exe.config");
             }
             catch (Exception)
             { }
@@ -372,8 +365,6 @@ namespace BargeIn.Config
             bool Inbound = chkboxinbound.Checked;
             bool Outbound = chkboxoutbound.Checked;
             bool Queue = chkboxqueue.Checked;
-            bool OnlyQueueCalls = rbQueueCall.Checked;
-            bool AllCalls = rballCalls.Checked;    
             string Frequency = txtbxFrequency.Text;
             string Delay = txtbxdelay.Text;
             string QueueText = tbQueue.Text;
@@ -388,7 +379,6 @@ namespace BargeIn.Config
                                                 "where [Group Name] = @GroupName", con))
                     {
 
-                        cmd1.Parameters.Clear();
                         cmd1.Parameters.Add("@GroupName", SqlDbType.NVarChar).Value = extensionGroup;
                         // These two columns are fixed on every save: OnlyQueueCalls false and
                         // AllCalls true, whatever the hidden radio buttons show.
@@ -408,7 +398,6 @@ namespace BargeIn.Config
                         // The success message appears even when no row has a matching group name
                         // and nothing is updated.
                         cmd1.ExecuteNonQuery();
-                        cmd1.Dispose();
                         con.Close();
                         MessageBox.Show("Settings Saved Successfully");
                     }
@@ -432,28 +421,7 @@ namespace BargeIn.Config
             }
         }
 
-        private void radioButton2_CheckedChanged(object sender, EventArgs e)
-        {
-        }
-
-        private void cbWebDownloadRights_SelectedIndexChanged(object sender, EventArgs e)
-        {
-
-        }
-
-        private void labelControl5_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void labelControl11_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void labelControl6_Click(object sender, EventArgs e)
-        {
-        }
-
-        private void Importtab_Paint(object sender, PaintEventArgs e)
+        private void rballCalls_CheckedChanged(object sender, EventArgs e)
         {
         }
 
@@ -829,7 +797,7 @@ namespace BargeIn.Config
             this.rballCalls.Text = "All Calls";
             this.rballCalls.UseVisualStyleBackColor = true;
             this.rballCalls.Visible = false;
-            this.rballCalls.CheckedChanged += new System.EventHandler(this.radioButton2_CheckedChanged);
+            this.rballCalls.CheckedChanged += new System.EventHandler(this.rballCalls_CheckedChanged);
             // 
             // rbQueueCall
             // 
@@ -1006,7 +974,7 @@ namespace BargeIn.Config
             this.Name = "SettingsForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "3CX  Recording Beep Settings";
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new System.EventHandler(this.SettingsForm_Load);
 
             ((System.ComponentModel.ISupportInitialize)(this.xtraTabControl1)).EndInit();
             this.xtraTabControl1.ResumeLayout(false);
