@@ -24,8 +24,7 @@ namespace BargeIn.Data
         {
             get
             {
-                Client client = new Client(RelayServicesProtocol, RelayServicesDnsName, Convert.ToInt32(RelayServicesPort), ApiVersion);
-                return client;
+                return new Client(RelayServicesProtocol, RelayServicesDnsName, Convert.ToInt32(RelayServicesPort), ApiVersion);
             }
         }
 
@@ -33,18 +32,16 @@ namespace BargeIn.Data
         {
             get
             {
-                string svalue1 = string.Empty;
+                string value = string.Empty;
                 try
                 {
                     // The key is checked first because the AppSettings indexer returns null for a
                     // missing key. The check keeps the result an empty string in that case.
                     if (System.Configuration.ConfigurationManager.AppSettings.AllKeys.Any(k => k == "RelayServicesProtocol"))
-                        svalue1 = System.Configuration.ConfigurationManager.AppSettings["RelayServicesProtocol"];
-                    else
-                        svalue1 = string.Empty;
+                        value = System.Configuration.ConfigurationManager.AppSettings["RelayServicesProtocol"];
                 }
                 catch (Exception) { }
-                return svalue1;
+                return value;
             }
         }
 
@@ -55,14 +52,14 @@ namespace BargeIn.Data
         {
             get
             {
-                string svalue1 = string.Empty;
+                string value = string.Empty;
                 try
                 {
                     if (System.Configuration.ConfigurationManager.AppSettings.AllKeys.Any(k => k == "ApiVersion"))
-                        svalue1 = System.Configuration.ConfigurationManager.AppSettings["ApiVersion"];
+                        value = System.Configuration.ConfigurationManager.AppSettings["ApiVersion"];
                 }
                 catch (Exception) { }
-                return svalue1;
+                return value;
             }
         }
 
@@ -70,16 +67,14 @@ namespace BargeIn.Data
         {
             get
             {
-                string svalue1 = string.Empty;
+                string value = string.Empty;
                 try
                 {
                     if (System.Configuration.ConfigurationManager.AppSettings.AllKeys.Any(k => k == "RelayServicesDnsName"))
-                        svalue1 = System.Configuration.ConfigurationManager.AppSettings["RelayServicesDnsName"];
-                    else
-                        svalue1 = string.Empty;
+                        value = System.Configuration.ConfigurationManager.AppSettings["RelayServicesDnsName"];
                 }
                 catch (Exception) { }
-                return svalue1;
+                return value;
             }
         }
 
@@ -338,16 +333,16 @@ namespace BargeIn.Data
         {
             get
             {
-                bool svalue1 = false;
+                bool useCoreRelay = false;
                 try
                 {
-                    string svalue = string.Empty;
+                    string value = string.Empty;
                     if (System.Configuration.ConfigurationManager.AppSettings.AllKeys.Any(k => k == "UseCoreRelay"))
-                        svalue = System.Configuration.ConfigurationManager.AppSettings["UseCoreRelay"];
-                    svalue1 = SharedUtils.ParseBoolean(svalue, ParseBooleanDefault.True);
+                        value = System.Configuration.ConfigurationManager.AppSettings["UseCoreRelay"];
+                    useCoreRelay = SharedUtils.ParseBoolean(value, ParseBooleanDefault.True);
                 }
                 catch (Exception) { }
-                return svalue1;
+                return useCoreRelay;
             }
         }
 
@@ -358,14 +353,14 @@ namespace BargeIn.Data
         {
             get
             {
-                string svalue1 = string.Empty;
+                string value = string.Empty;
                 try
                 {
                     if (System.Configuration.ConfigurationManager.AppSettings.AllKeys.Any(k => k == "RelayServicesPort"))
-                        svalue1 = System.Configuration.ConfigurationManager.AppSettings["RelayServicesPort"];
+                        value = System.Configuration.ConfigurationManager.AppSettings["RelayServicesPort"];
                 }
                 catch (Exception) { }
-                return svalue1;
+                return value;
             }
         }
 
@@ -382,7 +377,7 @@ namespace BargeIn.Data
             string settingValue = string.Empty;
             try
             {
-                using (SqlConnection cn = new SqlConnection(Data.MySettings.ConnectionString))
+                using (SqlConnection cn = new SqlConnection(ConnectionString))
                 {
                     using (SqlCommand cmd = new SqlCommand("SELECT SettingValue FROM Settings WHERE SettingID = @SettingID", cn))
                     {
@@ -412,7 +407,7 @@ namespace BargeIn.Data
         {
             try
             {
-                using (SqlConnection cn = new SqlConnection(Data.MySettings.ConnectionString))
+                using (SqlConnection cn = new SqlConnection(ConnectionString))
                 {
                     using (SqlCommand cmd = new SqlCommand("SELECT COUNT(SettingValue) FROM Settings WHERE SettingID = @SettingID", cn))
                     {
