@@ -9,7 +9,7 @@ mkdir -p "$root/run/sql"
 dotnet build -v q -nologo "$root/stubs/SqlServer/SqlServer.csproj" > "$root/run/sql-build.log"
 nohup dotnet "$root/stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll" --port $port --data "$root/run/sql" \
   --catalog "3CX Agent Greeting=$root/3CXAgentGreeting.Shared/Database/AgentGreeting.sql" \
-  --catalog "3CX Recording Beep=$root/007_BargeInData/Database/RecordingBeep.sql" \
+  --catalog "3CX Recording Beep=$root/BargeIn.Data/Database/RecordingBeep.sql" \
   > "$root/run/sql.log" 2>&1 &
 echo $! > "$root/run/sql.pid"
 for i in $(seq 1 100); do
