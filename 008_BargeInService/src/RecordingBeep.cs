@@ -144,17 +144,17 @@ namespace BargeIn.Service
 
         public bool Validate3CXVersion(string pbxVersion)
         {
-            bool b = false;
+            bool validated = false;
             try
             {
                 // Blocks on the relay call. Any exception, including one rethrown by Result,
                 // leaves the result false.
-                Task<string> getpbverTask = Task.Run<string>(() => MySettings.rsClient.Get3CXVersion());
-                string result = getpbverTask.Result;
+                Task<string> versionTask = Task.Run<string>(() => MySettings.rsClient.Get3CXVersion());
+                string result = versionTask.Result;
              
                 
                 // Plain string equality, so "18.0.15" or " 18.0" would not match "18.0".
-                b = pbxVersion == result;
+                validated = pbxVersion == result;
             }
 
             
@@ -163,7 +163,7 @@ namespace BargeIn.Service
                 
 
             }
-            return b;
+            return validated;
         }
     }
 }
