@@ -5,7 +5,7 @@ set -euo pipefail
 root="$(cd "$(dirname "$0")/.." && pwd)"
 bash "$root/stubs/SqlServer/start.sh"
 bash "$root/stubs/Relay/start.sh"
-dotnet build -v q -nologo "$root/008_BargeInService/BargeIn.Service.csproj" > "$root/run/recordingbeep-build.log"
-cd "$root/008_BargeInService/bin/Debug/net48"
+dotnet build -v q -nologo "$root/BargeIn.Service/BargeIn.Service.csproj" > "$root/run/recordingbeep-build.log"
+cd "$root/BargeIn.Service/bin/Debug/net48"
 MONO_IOMAP=all mono-service -l:"$root/run/recordingbeep.lock" BargeIn.Service.exe
-echo "Started; log: 008_BargeInService/bin/Debug/net48/logs/"
+echo "Started; log: BargeIn.Service/bin/Debug/net48/logs/"
