@@ -187,7 +187,7 @@ namespace RelayServices.Shared
 
 		private static RollingInterval GetRollingInterval()
 		{
-			RollingInterval ri = RollingInterval.Day;
+			RollingInterval interval = RollingInterval.Day;
 			try
 			{
 				var rolling = configuration.GetSection("Serilog:WriteTo:1:Args:rollingInterval").Value;
@@ -197,31 +197,31 @@ namespace RelayServices.Shared
 				switch (rolling.ToLower())
 				{
 					case "infinite":
-						ri = RollingInterval.Infinite;
+						interval = RollingInterval.Infinite;
 						break;
 
 					case "year":
-						ri = RollingInterval.Year;
+						interval = RollingInterval.Year;
 						break;
 
 					case "month":
-						ri = RollingInterval.Month;
+						interval = RollingInterval.Month;
 						break;
 
 					case "day":
-						ri = RollingInterval.Day;
+						interval = RollingInterval.Day;
 						break;
 
 					case "hour":
-						ri = RollingInterval.Hour;
+						interval = RollingInterval.Hour;
 						break;
 
 					case "minute":
-						ri = RollingInterval.Minute;
+						interval = RollingInterval.Minute;
 						break;
 
 					default:
-						ri = RollingInterval.Day;
+						interval = RollingInterval.Day;
 						break;
 				}
 			}
@@ -229,7 +229,7 @@ namespace RelayServices.Shared
 			{
 				log?.Error("GetRollingInterval:" + ex.ToString());
 			}
-			return ri;
+			return interval;
 		}
 
 		private static int GetRetainedFileCountLimit()
@@ -1855,7 +1855,7 @@ namespace RelayServices.Shared
 
 		public async Task<object> GetRoutePoints(string callflowName)
 		{
-			object Success = null;
+			object routePoints = null;
 
 			try
 			{
@@ -1864,7 +1864,7 @@ namespace RelayServices.Shared
 				if (response.IsSuccessStatusCode)
 				{
 					var jsonResult = await response.Content.ReadAsStringAsync();
-					Success = JsonConvert.DeserializeObject<object>(jsonResult);
+					routePoints = JsonConvert.DeserializeObject<object>(jsonResult);
 				}
 			}
 			catch (Exception ex)
@@ -1872,12 +1872,12 @@ namespace RelayServices.Shared
 				log.Error("GetRoutePoints:" + ex.ToString());
 			}
 
-			return Success;
+			return routePoints;
 		}
 
 		public async Task<bool> CFDPublish(string callflowName)
 		{
-			bool Success = false;
+			bool success = false;
 
 			try
 			{
@@ -1886,7 +1886,7 @@ namespace RelayServices.Shared
 				if (response.IsSuccessStatusCode)
 				{
 					var jsonResult = await response.Content.ReadAsStringAsync();
-					Success = JsonConvert.DeserializeObject<bool>(jsonResult);
+					success = JsonConvert.DeserializeObject<bool>(jsonResult);
 				}
 			}
 			catch (Exception ex)
@@ -1894,12 +1894,12 @@ namespace RelayServices.Shared
 				log.Error("CFDPublish:" + ex.ToString());
 			}
 
-			return Success;
+			return success;
 		}
 
 		public async Task<bool> GUIInstallerCFDPublish(string callflowName)
 		{
-			bool Success = false;
+			bool success = false;
 
 			try
 			{
@@ -1908,7 +1908,7 @@ namespace RelayServices.Shared
 				if (response.IsSuccessStatusCode)
 				{
 					var jsonResult = await response.Content.ReadAsStringAsync();
-					Success = JsonConvert.DeserializeObject<bool>(jsonResult);
+					success = JsonConvert.DeserializeObject<bool>(jsonResult);
 				}
 			}
 			catch (Exception ex)
@@ -1916,7 +1916,7 @@ namespace RelayServices.Shared
 				log.Error("GUIInstallerCFDPublish:" + ex.ToString());
 			}
 
-			return Success;
+			return success;
 		}
 
 		public async Task<List<string>> GetAllCFDs()
@@ -1943,7 +1943,7 @@ namespace RelayServices.Shared
 
 		public async Task<bool> DeleteCFD(string callflowname)
 		{
-			bool Success = false;
+			bool success = false;
 
 			try
 			{
@@ -1952,7 +1952,7 @@ namespace RelayServices.Shared
 				if (response.IsSuccessStatusCode)
 				{
 					var jsonResult = await response.Content.ReadAsStringAsync();
-					Success = JsonConvert.DeserializeObject<bool>(jsonResult);
+					success = JsonConvert.DeserializeObject<bool>(jsonResult);
 				}
 			}
 			catch (Exception ex)
@@ -1960,7 +1960,7 @@ namespace RelayServices.Shared
 				log.Error("DeleteCFD:" + ex.ToString());
 			}
 
-			return Success;
+			return success;
 		}
 
 		public async Task<bool> StartAndStopCallFlowService(string actionType)
@@ -2801,7 +2801,7 @@ namespace RelayServices.Shared
 		/// </summary>
 		public async Task<Group> CreateGroup(string groupName)
 		{
-			Group newExtensionObject = new Data.TcxClones.Group();
+			Group newGroup = new Data.TcxClones.Group();
 			try
 			{
 				string encodedgroupName = EncodeBase64UTF8(groupName);
@@ -2812,14 +2812,14 @@ namespace RelayServices.Shared
 				if (response.IsSuccessStatusCode)
 				{
 					var jsonResult = await response.Content.ReadAsStringAsync();
-					newExtensionObject = JsonConvert.DeserializeObject<Group>(jsonResult);
+					newGroup = JsonConvert.DeserializeObject<Group>(jsonResult);
 				}
 			}
 			catch (Exception ex)
 			{
 				log.Error("CreateGroup:" + ex.ToString());
 			}
-			return newExtensionObject;
+			return newGroup;
 		}
 
 		/// <summary>
@@ -5147,10 +5147,9 @@ namespace RelayServices.Shared
 
 			try
 			{
-				var utf8encoding = Encoding.UTF8;
-				var base64bytes = utf8encoding.GetBytes(unencodedString);
+				var utf8Bytes = Encoding.UTF8.GetBytes(unencodedString);
 
-				encodedString = Convert.ToBase64String(base64bytes);
+				encodedString = Convert.ToBase64String(utf8Bytes);
 			}
 			catch (Exception ex)
 			{

@@ -35,8 +35,8 @@ namespace RelayServices.Shared
         {
             // Throws FormatException when the input is not valid Base64.
             var base64EncodedBytes = System.Convert.FromBase64String(originalString);
-            var base64String = System.Text.Encoding.UTF8.GetString(base64EncodedBytes);
-            return base64String;
+            var decodedString = System.Text.Encoding.UTF8.GetString(base64EncodedBytes);
+            return decodedString;
         }
     }
 }
